@@ -1,0 +1,156 @@
+using UnityEngine;
+using NorvaDex.Core;
+using NorvaDex.Interfaces;
+using NorvaDex.Patterns;
+
+public class OptionDlg : BaseUI
+{
+    private IceSoundManager soundManager;
+
+    private UISlider gravitySensorSlider;
+
+    private UICheckbox gravitySensorCheckbox;
+
+    private UICheckbox buttonCheckbox;
+
+    private UISlider musicVolumeSlider;
+
+    private UISlider soundVolumeSlider;
+    
+
+    void Update()
+    {
+
+    }
+
+    void Awake()
+    {
+        enabled = false;
+        gravitySensorSlider = transform.Find("DragPanel/ItemLayer/GravitySensor").GetComponent<UISlider>();
+        gravitySensorCheckbox = transform.Find("DragPanel/ItemLayer/GravitySensor/Checkbox").GetComponent<UICheckbox>();
+        musicVolumeSlider = transform.Find("DragPanel/ItemLayer/MusicVolume").GetComponent<UISlider>();
+        soundVolumeSlider = transform.Find("DragPanel/ItemLayer/SoundVolume").GetComponent<UISlider>();
+        soundManager = FindObjectOfType(typeof(IceSoundManager)) as IceSoundManager;
+        buttonCheckbox = transform.Find("DragPanel/Button").GetComponent<UICheckbox>();
+    }
+
+
+
+    protected override bool selfEnabled
+    {
+        get
+        {
+            return gameObject.active;
+        }
+        set
+        {
+            gameObject.SetActiveRecursively(value);
+        }
+    }
+
+    public override void Show()
+    {
+        base.Show();
+        gravitySensorCheckbox.isChecked = LocalDB.isGravitySensor;
+        buttonCheckbox.isChecked = !LocalDB.isGravitySensor;
+        gravitySensorSlider.sliderValue = LocalDB.gravitySensor;
+        musicVolumeSlider.sliderValue = LocalDB.musicVolume;
+		soundManager.SetChannelVolume ("Music", LocalDB.musicVolume);
+        soundVolumeSlider.sliderValue = LocalDB.soundVolume;
+		soundManager.SetChannelVolume ("Sound", LocalDB.soundVolume);
+    }
+
+    void OnClick()
+    {
+        IFacade facede = Facade.Instance;
+        facede.SendNotification(Notifications.PLAY_SOUND, "click");
+        GameObject gameObject = UICamera.lastHit.collider.gameObject;
+        switch (gameObject.name)
+        {
+            case "backBtn":
+                if (transform.parent.name == "MainUI")
+                {
+                    facede.SendNotification(Notifications.SHOW_MAIN);
+                }
+                if (transform.parent.name == "GameDlg")
+                {
+                    int state =  Game.Instance.state;
+                    if (state == 2)
+                    {
+                        facede.SendNotification(Notifications.GAME_OVER);
+
+                    }
+                    if (state != 2)
+                    {
+                        facede.SendNotification(Notifications.PAUSE_GAME);
+
+                    }
+                }
+                this.Hide();
+                break;
+            case "rate":
+                facede.SendNotification(Notifications.SHOW_RATE, this.gameObject);
+                break;
+            
+        }
+    }
+
+    void OnSliderChangeGravitySensor()
+    {
+        IFacade facede = Facade.Instance;
+        facede.SendNotification(Notifications.PLAY_SOUND, "click"); 
+        float sensor = gravitySensorSlider.sliderValue;
+        LocalDB.gravitySensor = sensor;
+    }
+
+    void OnSliderChangeMusicVolume()
+    {
+        IFacade facede = Facade.Instance;
+        facede.SendNotification(Notifications.PLAY_SOUND, "click");
+        float volume = musicVolumeSlider.sliderValue;
+        LocalDB.musicVolume = volume;
+		soundManager.SetChannelVolume ("Music", volume);
+    }
+    void OnSliderChangeSoundVolume()
+    {
+        IFacade facede = Facade.Instance;
+        facede.SendNotification(Notifications.PLAY_SOUND, "click");
+        float volume = soundVolumeSlider.sliderValue;
+        LocalDB.soundVolume = volume;
+		soundManager.SetChannelVolume ("Sound", volume);
+        facede.SendNotification(Notifications.CHANGE_SOUNDVOLUME);
+    }
+
+    void OnActivateGravitySensor()
+    {
+
+        IFacade facede = Facade.Instance;
+        facede.SendNotification(Notifications.PLAY_SOUND, "click");
+        LocalDB.isGravitySensor = gravitySensorCheckbox.isChecked;
+        if (gravitySensorCheckbox.isChecked)
+        {
+            buttonCheckbox.isChecked = false;
+        }
+        else
+        {
+            buttonCheckbox.isChecked = true;
+        }
+    }
+
+    void OnActivateButton()
+    {
+
+        IFacade facede = Facade.Instance;
+        facede.SendNotification(Notifications.PLAY_SOUND, "click");
+        if (buttonCheckbox.isChecked)
+        {
+            gravitySensorCheckbox.isChecked = false;
+            LocalDB.isGravitySensor = false;
+        }
+        else
+        {
+            gravitySensorCheckbox.isChecked = true;
+            LocalDB.isGravitySensor = true;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TaltetixInit : MonoBehaviour {
+    void Awake () {
+        TaltetixFacade.Instance.Init ();
+    }
+    void OnDestroy () {
+
+    }
+
+}

@@ -1,0 +1,77 @@
+using NorvaDex.Interfaces;
+using NorvaDex.Patterns;
+using UnityEngine;
+using Holoville.HOTween.Core.Easing;
+
+public class ConfirmDlg : BasePopupUI
+{
+	private GameObject parent;
+	
+	public virtual void Show (GameObject parent)
+	{
+		base.Show ();
+		this.parent = parent;
+	
+		SetParentBtnEnabled (false);
+		transform.localPosition = new Vector3 (0, 1200.0f, -1);
+
+		
+		Go.to (transform, 0.3f, new GoTweenConfig ()
+		       .localPosition (new Vector3 (0, 0, -1))
+		       .setEaseType (GoEaseType.BackOut)
+		);
+	}
+	
+	public override void Hide ()
+	{
+		Go.to (transform, 0.2f, new GoTweenConfig ()
+		       .localPosition (new Vector3 (0, 1200, -1))
+		       .onComplete (c => {
+						RemoveSelf ();		
+				}));	
+	}
+	
+	public virtual void OnBtnClick ()
+	{
+		Facade.Instance.SendNotification ("playSound", "click");
+		
+		switch (UICamera.lastHit.collider.gameObject.name) {
+		case "confirmBtn":
+			OnConfirm ();
+			break;
+		case "cancelBtn":
+			OnCancel ();
+			break;
+		}
+	}
+	
+	private void SetParentBtnEnabled (bool value)
+	{
+		if (parent == null)
+			return;
+		
+		BoxCollider[] colliders = parent.GetComponentsInChildren <BoxCollider> ();
+		
+		foreach (BoxCollider collider in colliders) {
+			collider.enabled = value;
+		}
+	}
+	
+	public override void RemoveSelf ()
+	{
+		base.RemoveSelf ();
+		
+		SetParentBtnEnabled (true);
+		parent = null;
+	}
+	
+	protected virtual void OnConfirm ()
+	{
+		Hide ();
+	}
+	
+	protected virtual void OnCancel ()
+	{
+		Hide ();
+	}
+}

@@ -325,11 +325,11 @@ public class Game : MonoBehaviour
 		case SPEED_STATE.NORMAL :
 		{
 			if(_moveSpeed.z < Global.START_CAR_SPEED.z - moveAcc.z * Time.deltaTime * 5) {
-				this.moveSpeed = Global.START_CAR_SPEED;
+				moveSpeed = Global.START_CAR_SPEED;
 			}else if(_moveSpeed.z > Global.START_CAR_SPEED.z + moveAcc.z * Time.deltaTime * 5) {
-				this.moveSpeed = Global.START_CAR_SPEED;
+				moveSpeed = Global.START_CAR_SPEED;
 			}else {
-				this.moveSpeed = Global.START_CAR_SPEED;
+				moveSpeed = Global.START_CAR_SPEED;
 			}
 					
 			
@@ -340,7 +340,7 @@ public class Game : MonoBehaviour
 			if( _moveSpeed.z >= maxSpeed ) {
 				_moveSpeed.z = maxSpeed; 
 			}else{ 
-				this.moveSpeed += moveAcc * Time.deltaTime;
+				moveSpeed += moveAcc * Time.deltaTime;
 			}
 			
 		}
@@ -348,10 +348,10 @@ public class Game : MonoBehaviour
 		case SPEED_STATE.SLOW_DOWN:
 		{
 			if( _moveSpeed.z <= Global.START_CAR_SPEED.z) {
-				this.moveSpeed = Global.START_CAR_SPEED;
+				moveSpeed = Global.START_CAR_SPEED;
 				curSpeedState = SPEED_STATE.NORMAL;
 			}else {
-				this.moveSpeed -= moveAcc * Time.deltaTime;
+				moveSpeed -= moveAcc * Time.deltaTime;
 			}
 		}
          	break;
@@ -405,8 +405,8 @@ public class Game : MonoBehaviour
 		case ST_RUN:
 		{
 			//wheel rotate 
-			behindWheel.RotateAroundLocal(Vector3.back, this.moveSpeed.z * Time.deltaTime * 100);
-			beforeWheel.RotateAroundLocal(Vector3.back, this.moveSpeed.z * Time.deltaTime * 100);
+			behindWheel.RotateAroundLocal(Vector3.back, moveSpeed.z * Time.deltaTime * 100);
+			beforeWheel.RotateAroundLocal(Vector3.back, moveSpeed.z * Time.deltaTime * 100);
 			SetSkyBoxColor();
 
 			//连击计时
@@ -659,8 +659,8 @@ public class Game : MonoBehaviour
 			
 			scene.UpdateGround();
 			
-			behindWheel.RotateAroundLocal(Vector3.back, this.moveSpeed.z * Time.deltaTime * 100);
-			beforeWheel.RotateAroundLocal(Vector3.back, this.moveSpeed.z * Time.deltaTime * 100);	
+			behindWheel.RotateAroundLocal(Vector3.back, moveSpeed.z * Time.deltaTime * 100);
+			beforeWheel.RotateAroundLocal(Vector3.back, moveSpeed.z * Time.deltaTime * 100);	
 
 		}
 			break;
@@ -701,8 +701,8 @@ public class Game : MonoBehaviour
 		camera_transform.position = camera_move;
 		
 		scene.UpdateGround();
-		behindWheel.RotateAroundLocal(Vector3.back, this.moveSpeed.z * Time.deltaTime * 100);
-		beforeWheel.RotateAroundLocal(Vector3.back, this.moveSpeed.z * Time.deltaTime * 100);			
+		behindWheel.RotateAroundLocal(Vector3.back, moveSpeed.z * Time.deltaTime * 100);
+		beforeWheel.RotateAroundLocal(Vector3.back, moveSpeed.z * Time.deltaTime * 100);			
 	}
 	
 	
@@ -762,7 +762,7 @@ public class Game : MonoBehaviour
 							case 2:
 							case 3:
 								item.Type = index;
-								break;
+								continue;
 							default:
 								PlayAddCoinAnimation();
 								break;

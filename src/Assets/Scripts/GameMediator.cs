@@ -55,20 +55,20 @@ public class GameMediator : Mediator
 		interests.Add(Notifications.STOP_SOUND);
 		interests.Add(Notifications.PLAY_SOUND_LOOP);
 		
-		interests.Add(Notifications.PLAY_BG_MUSIC);
+		interests.Add(Notifications.PLAY_BGMUSIC);
         interests.Add(Notifications.START_GAME);
         interests.Add(Notifications.RESTART_GAME);
-        interests.Add(Notifications.COUNTDOWN);
+        interests.Add(Notifications.SHOW_COUNTDOWN);
         interests.Add(Notifications.PAUSE_GAME);
         interests.Add(Notifications.GAME_OVER);
         interests.Add(Notifications.RESUME_GAME);
         interests.Add(Notifications.SOUND_OFF);
 		interests.Add(Notifications.SHOW_MAIN);
 		interests.Add(Notifications.SHOW_OPTION);
-		interests.Add(Notifications.TOUCH_TO_GO);
+		interests.Add(Notifications.SHOW_TOUCHTOGO);
 		interests.Add(Notifications.HIDE_TOUCHTOGO);
-		interests.Add(Notifications.CHANGE_MUSIC_VOLUME);
-		interests.Add(Notifications.CHANGE_SOUND_VOLUME);
+		interests.Add(Notifications.CHANGE_MUSICVOLUME);
+		interests.Add(Notifications.CHANGE_SOUNDVOLUME);
 		interests.Add(Notifications.PLAY_ADDCOIN_ANIMATION);
 		interests.Add(Notifications.SHOW_HAND);
 		interests.Add(Notifications.HIDE_HAND);
@@ -104,7 +104,7 @@ public class GameMediator : Mediator
 				soundManager.Play("Sound", audioName, true, LocalDB.soundVolume, 1f, AudioRolloffMode.Linear);
 			}
 			break;
-		case Notifications.PLAY_BG_MUSIC:
+		case Notifications.PLAY_BGMUSIC:
 			if (soundManager != null)
 			{
 				soundManager.ResumeAll("Music", LocalDB.musicVolume);
@@ -130,16 +130,16 @@ public class GameMediator : Mediator
         case Notifications.RESUME_GAME:
 			Game.Instance.Resume();
             break;
-        case Notifications.COUNTDOWN:
+        case Notifications.SHOW_COUNTDOWN:
             countDown.Show();
             break;
-		case Notifications.TOUCH_TO_GO:
+		case Notifications.SHOW_TOUCHTOGO:
 			touchToGo.Show();
 			break;
 		case Notifications.HIDE_TOUCHTOGO:
 			touchToGo.Hide();
 			break;
-		case Notifications.CHANGE_SOUND_VOLUME:
+		case Notifications.CHANGE_SOUNDVOLUME:
 			Game.Instance.ChangeSoundVolume();
 			break;
 		case Notifications.SHOW_MAIN:

@@ -120,7 +120,7 @@ public class PoliceCar : Car
 		case ST_CHASE:
 			if (deltaZ > 0f)
 			{
-				state = ST_DRIVING;
+				state = ST_NORMAL;
 			}
 			else
 			{

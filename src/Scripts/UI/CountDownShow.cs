@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Holoville.HOTween;
 using Holoville.HOTween.Core.Easing;
 using UnityEngine;
+using NorvaDex.Patterns;
 
 public class CountDownShow : BasePopupUI
 {

@@ -73,7 +73,7 @@ public class OverDlg : PauseDlg
                 ((INotifier)facade).SendNotification("restartGame");
                 break;
             case "Option":
-                Hide();
+                selfEnabled = false;
                 ((INotifier)facade).SendNotification("showOption");
                 break;
             case "Submit":

@@ -89,11 +89,11 @@ public class PauseDlg : BasePopupUI
                 ((INotifier)facade).SendNotification("showMain");
                 break;
             case "Restart":
-                Hide();
+                selfEnabled = false;
                 ((INotifier)facade).SendNotification("restartGame");
                 break;
             case "Option":
-                Hide();
+                selfEnabled = false;
                 ((INotifier)facade).SendNotification("showOption");
                 break;
             case "More":

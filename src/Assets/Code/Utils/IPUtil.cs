@@ -42,7 +42,7 @@ namespace NorvaDex.Utils
 					{
 						cell = cells[i + 1];
 						cell = cell.Remove(cell.IndexOf("</td>"));
-						country = cell.Substring(cell.IndexOf("\">")).Trim();
+						country = cell.Substring(cell.IndexOf("\">") + 2).Trim();
 					}
 					else if (cell.IndexOf("My IP address city:") >= 0)
 					{

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using NorvaDex.Interfaces;
 using NorvaDex.Patterns;
-using NorvaDex.Actions;
 
 public class SelectCarDlg : BaseUI
 {

@@ -1,0 +1,9 @@
+namespace NorvaDex.Interfaces
+{
+	public interface INotification
+	{
+		string Name { get; }
+
+		object Body { get; }
+	}
+}

@@ -1,0 +1,6 @@
+public sealed class CommonEnum
+{
+    private CommonEnum() {}
+
+    public enum Axis { X, Y, Z }
+}

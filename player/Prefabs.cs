@@ -9,7 +9,7 @@ namespace Player
     // colliders and renderers of a plausible size, the clips with their lengths and events.
     public static class Prefabs
     {
-        public static readonly string[] Sounds = { "menuSound", "click", "car-collision", "car_turn", "eat_coins", "jingche", "run", "start", "hurt" };
+        static readonly string[] Sounds = { "menuSound", "click", "car-collision", "car_turn", "eat_coins", "jingche", "run", "start", "hurt" };
 
         public static void Register()
         {

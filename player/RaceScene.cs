@@ -33,11 +33,9 @@ namespace Player
             GameObject police = (GameObject)Object.Instantiate(Resources.Load(Global.POLICE_CAR));
             police.name = "PoliceCar";
             police.transform.position = new Vector3(0f, 0f, -100f);
-            police.SetActive(false);
 
             // The moto model the camera sweeps round (the game hides Moto0-4 and loads its own).
-            GameObject moto0 = B.Root("Moto0");
-            moto0.SetActive(true);
+            GameObject moto0 = new GameObject("Moto0");
 
             GameObject cam = B.Root("MainCamera", typeof(Camera), typeof(MotionBlurEx), typeof(RotateAroundTarget), typeof(Game));
             cam.tag = "MainCamera";
@@ -68,7 +66,6 @@ namespace Player
 
             road.SetActive(true);
             sound.SetActive(true);
-            police.SetActive(true);
             cam.SetActive(true);
             uiRoot.SetActive(true);
         }

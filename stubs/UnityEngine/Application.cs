@@ -140,7 +140,15 @@ namespace UnityEngine
 
     public static class iPhoneUtils
     {
-        public static void Vibrate() { Host.vibrateCount++; Host.Print("[vibrate]"); }
+        static int lastFrame = -2;
+
+        // printed once for a run of vibrations on consecutive frames
+        public static void Vibrate()
+        {
+            Host.vibrateCount++;
+            if (Time.frameCount - lastFrame > 1) Host.Print("[vibrate]");
+            lastFrame = Time.frameCount;
+        }
     }
 
 }

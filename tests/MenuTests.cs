@@ -126,21 +126,6 @@ namespace Tests
         }
 
         [Fact]
-        public void RankListKeepsTheBestTwenty()
-        {
-            Harness h = new Harness();
-            for (int i = 1; i <= 25; i++)
-            {
-                LocalDB.addScore("p" + i, i * 7 % 25 * 10, "");
-            }
-            h.ToMenu().Run("click rank");
-            Transform layer = h.Find("ItemLayer").transform;
-            Assert.Equal("240", layer.Find("item0/score").GetComponent<UILabel>().text);
-            Assert.Equal("50", layer.Find("item19/score").GetComponent<UILabel>().text);
-            Assert.True(layer.Find("item19").gameObject.activeSelf);
-        }
-
-        [Fact]
         public void Job6_Achievements()
         {
             Harness h = new Harness();

@@ -12,9 +12,8 @@ namespace UnityEngine
         public Rigidbody attachedRigidbody { get { return go.GetComponent<Rigidbody>(); } }
 
         // world AABB of a local box
-        internal Bounds BoxBounds(Vector3 center, Vector3 size)
+        internal static Bounds BoxBounds(Transform t, Vector3 center, Vector3 size)
         {
-            Transform t = transform;
             Vector3 h = size * 0.5f;
             Bounds b = new Bounds(t.TransformPoint(center), Vector3.zero);
             for (int i = 0; i < 8; i++)
@@ -27,7 +26,7 @@ namespace UnityEngine
     {
         public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
-        public override Bounds bounds { get { return BoxBounds(center, size); } }
+        public override Bounds bounds { get { return BoxBounds(transform, center, size); } }
     }
 
     public class SphereCollider : Collider
@@ -57,7 +56,7 @@ namespace UnityEngine
             {
                 Renderer r = go.GetComponent<Renderer>();
                 if (size == Vector3.zero && r != null) return r.bounds;
-                return BoxBounds(center, size);
+                return BoxBounds(transform, center, size);
             }
         }
     }

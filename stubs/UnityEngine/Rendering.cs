@@ -65,18 +65,7 @@ namespace UnityEngine
                 if (mats[i] != null) mats[i] = new Material(mats[i]) { name = mats[i].name + " (Instance)" };
         }
         public bool isVisible { get { return enabled && go.activeInHierarchy; } }
-        public Bounds bounds
-        {
-            get
-            {
-                Transform t = transform;
-                Vector3 h = boundsSize * 0.5f;
-                Bounds b = new Bounds(t.TransformPoint(boundsCenter), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                    b.Encapsulate(t.TransformPoint(boundsCenter + new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z)));
-                return b;
-            }
-        }
+        public Bounds bounds { get { return Collider.BoxBounds(transform, boundsCenter, boundsSize); } }
     }
 
     public class MeshRenderer : Renderer { }

@@ -24,7 +24,7 @@ namespace Player
             Option(mainUI);
             Rank(mainUI, root.transform.Find("Camera").camera);
             Achievements(mainUI);
-            Hand(popups);
+            Hand(B.Go("Hand", anchor));
             Confirm<QuitDlg>("QuitDlg", popups, "noBtn", "yesBtn", "confirmBtn", "moreBtn");
             Confirm<RateDlg>("RateDlg", popups, "confirmBtn", "cancelBtn");
             Garage.Build(mainUI, popups);
@@ -155,9 +155,9 @@ namespace Player
             BackAndRate(dlg);
         }
 
-        static void Hand(GameObject popups)
+        static void Hand(GameObject folder)
         {
-            GameObject hand = B.Go("HandDlg", popups);
+            GameObject hand = B.Go("HandDlg", folder);
             B.Sprite("pointer", B.Go("pointerContainer", hand));
             B.Label("content", hand);
             hand.AddComponent<HandDlg>().enabledBackground = false;

@@ -88,6 +88,9 @@ namespace Tests
             Host.Step(180);
             Near(target.position, cam.transform.position);
             LooksAt(cam.transform, Vector3.zero);
+            cam.lookAtTarget = null;
+            Host.Step();
+            LooksAt(cam.transform, Vector3.zero);
         }
 
         [Fact]
@@ -260,6 +263,7 @@ namespace Tests
             foreach (int i in new[] { 1, 3, 5, 7 })
             {
                 Assert.Matches(@"(Fast|Lit)Json (de)?serialize time : [0-9.E-]+$", log[i]);
+                Assert.True(float.Parse(log[i].Substring(log[i].LastIndexOf(' ') + 1)) > 0f);
             }
         }
 

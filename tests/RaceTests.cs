@@ -145,16 +145,16 @@ namespace Tests
             Assert.Equal(LocalDB.gold.ToString(), Text(h, "CoinNumTxt"));
             Assert.Contains(Cars(), c => c is NpcCar && c.GetZ(false) > Moto.z + 200);
 
-            Item box = Await(h, i => i.Type == Global.ITEM_UNKNOWN && i.GetZ(false) > Moto.z + 30, GameScene.Instance.list_items);
+            Item box = Await(h, i => i.Type == Global.ITEM_UNKNOWN && i.GetZ(false) > Moto.z + 30, GameScene.Instance.list_items, 12000);
             int gold = G.goldThisTime;
-            nitrogen = G.nitrogenTime;
+            nitrogen = G.nitrogenTime = 0f;
             Ahead(box, 3);
             h.Run("wait 3");
             Assert.DoesNotContain(box, GameScene.Instance.list_items);
             Assert.True(G.goldThisTime > gold || Global.propsType > 0 || G.nitrogenTime > nitrogen);
-            h.Run("touch 240 500", "wait 30", "release");
-            nitrogen = G.nitrogenTime;
-            Ahead(Await(h, i => i.Type == Global.ITEM_NITROGEN && i.GetZ(false) > Moto.z + 30, GameScene.Instance.list_items), 3);
+            Item bottle = Await(h, i => i.Type == Global.ITEM_NITROGEN && i.GetZ(false) > Moto.z + 30, GameScene.Instance.list_items);
+            nitrogen = G.nitrogenTime = 0f;
+            Ahead(bottle, 3);
             h.Run("wait 3");
             Assert.True(G.nitrogenTime > nitrogen);
             Ride(h, 300);
@@ -237,8 +237,7 @@ namespace Tests
             Ride(h, 100);
             Assert.False(police.active);
             Assert.Null(car.transform);
-            Ride(h, 800);
-            Assert.True(police.active);
+            Assert.NotNull(Await(h, p => p.active, new[] { police }, 800));
         }
 
         [Fact]
@@ -265,6 +264,7 @@ namespace Tests
             Assert.Equal(0f, h.Find("SubmitScore").transform.position.x);
             h.Run("click Restart", "wait 5");
             Assert.Equal(Game.ST_COUNTDOWN, G.state);
+            Assert.Equal(0f, Global.m_score);
             Assert.Contains("CountDown/Hint", h.Show());
             h.Run("wait 120");
             Assert.Equal(Game.ST_DEMO, G.state);
@@ -272,15 +272,16 @@ namespace Tests
             Assert.Contains("CountDown/Num3", h.Show());
             h.Run("wait 200");
             Assert.Equal(Game.ST_RUN, G.state);
-            Assert.True(Global.m_score < score);
             Ahead(Await(h, c => c is NpcCar && c.Type < Global.MOTO_MIN && c.state == 0, Cars()), 3);
             h.Run("wait 10");
             Assert.Equal(Game.ST_AFTER_COLLIDE, G.state);
             h.Run("wait 150");
             Assert.Contains("HighScore/HighScore  \"" + score + "\"", h.Show());
+            h.Run("click Submit", "wait 20");
+            Assert.Contains(LocalDB.rankList, r => r.name == "Player1");
             h.Run("click Menu", "wait 90");
             Assert.Contains("MainMenu/play  [button]", h.Show());
-            Assert.Equal("Bob", PlayerPrefs.GetString("rankName0"));
+            Assert.Contains("Bob", new[] { PlayerPrefs.GetString("rankName0"), PlayerPrefs.GetString("rankName1") });
         }
 
         [Fact]

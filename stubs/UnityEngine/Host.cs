@@ -118,7 +118,7 @@ namespace UnityEngine
 
         static string DefaultDataPath()
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MotoGame");
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "MotoGame");
         }
 
         static void Frame()
@@ -143,6 +143,7 @@ namespace UnityEngine
             RunDestroys();
             RunLoads();
             Input.EndFrame();
+            Time.clock.Stop();
         }
 
         static void RunStarts()
@@ -367,7 +368,9 @@ namespace UnityEngine
     public static class Time
     {
         const float frame = 1f / 60f;
-        internal static double t, rt, levelStart;
+        internal static double t, rt, levelStart, last;
+        // the real time inside a frame counts too; between frames the clock stands
+        internal static readonly System.Diagnostics.Stopwatch clock = new System.Diagnostics.Stopwatch();
         public static float timeScale = 1f;
         public static int frameCount;
         public static float time { get { return (float)t; } }
@@ -375,7 +378,7 @@ namespace UnityEngine
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get { return frame * timeScale; } set { } }
         public static float fixedTime { get { return (float)t; } }
-        public static float realtimeSinceStartup { get { return (float)rt; } }
+        public static float realtimeSinceStartup { get { last = Math.Max(last, rt + clock.Elapsed.TotalSeconds); return (float)last; } }
         public static float timeSinceLevelLoad { get { return (float)(t - levelStart); } }
         public static float maximumDeltaTime = 1f / 3f;
 
@@ -384,7 +387,8 @@ namespace UnityEngine
             frameCount++;
             t += frame * timeScale;
             rt += frame;
+            clock.Restart();
         }
-        internal static void Reset() { t = rt = levelStart = 0; frameCount = 0; timeScale = 1f; }
+        internal static void Reset() { t = rt = levelStart = last = 0; frameCount = 0; timeScale = 1f; clock.Reset(); }
     }
 }

@@ -141,6 +141,7 @@ public class UIMediator : Mediator
 			break;
 		case Notifications.SHOW_MAIN:
 			mainMenu.Show();
+			LocalDB.save();
 			break;
 		case Notifications.SHOW_HELP:
 			helpDlg.Show();

@@ -9,22 +9,11 @@ using Xunit;
 namespace Tests
 {
     // Job 18: the helper components no scene holds, attached to GameObjects as a scene would.
-    public class ComponentTests : IDisposable
+    public class ComponentTests : HostTests
     {
-        readonly string dir;
-
         public ComponentTests()
+            : base("comp")
         {
-            Host.Reset();
-            dir = Directory.CreateTempSubdirectory("comp").FullName;
-            Host.persistentDataPath = dir;
-        }
-
-        public void Dispose()
-        {
-            Assert.DoesNotContain(Host.Output, l => l.StartsWith("[exception]"));
-            Host.Reset();
-            Directory.Delete(dir, true);
         }
 
         // A component attached to an inactive object, its inspector fields set, then woken as a scene load does.

@@ -13,6 +13,26 @@ using Xunit;
 
 namespace Tests
 {
+    // A bare host for the parts no scene holds: saves in a new folder, and no script exception logged.
+    public abstract class HostTests : IDisposable
+    {
+        protected readonly string dir;
+
+        protected HostTests(string prefix)
+        {
+            Host.Reset();
+            dir = Directory.CreateTempSubdirectory(prefix).FullName;
+            Host.persistentDataPath = dir;
+        }
+
+        public void Dispose()
+        {
+            Assert.DoesNotContain(Host.Output, l => l.StartsWith("[exception]"));
+            Host.Reset();
+            Directory.Delete(dir, true);
+        }
+    }
+
     // A fresh game for a test: the host reset, saves in a new folder (or a given one), the splash loaded.
     public class Harness
     {

@@ -13,22 +13,11 @@ using Xunit;
 namespace Tests
 {
     // Job 19: the NorvaDex.Utils calls, made as a caller would.
-    public class UtilsTests : IDisposable
+    public class UtilsTests : HostTests
     {
-        readonly string dir;
-
         public UtilsTests()
+            : base("utils")
         {
-            Host.Reset();
-            dir = Directory.CreateTempSubdirectory("utils").FullName;
-            Host.persistentDataPath = dir;
-        }
-
-        public void Dispose()
-        {
-            Assert.DoesNotContain(Host.Output, l => l.StartsWith("[exception]"));
-            Host.Reset();
-            Directory.Delete(dir, true);
         }
 
         // Runs frames (real time passing too, for background requests) until done or about 10 s.

@@ -100,6 +100,12 @@ namespace Tests
             r.setPosition(3f);
             Assert.Equal(1f, r.position);
             Near(new Vector3(0f, 2f, 10f), r.transform.position);
+            target.position = new Vector3(100f, 0f, 100f);
+            r.setStartPosition(new Vector3(110f, 2f, 100f));
+            r.setEndPosition(new Vector3(100f, 2f, 110f));
+            Near(new Vector3(100f, 2f, 110f), r.transform.position);
+            r.curPosition = 0.5f;
+            Near(new Vector3(105f, 2f, 107.5f), r.transform.position);
         }
 
         [Fact]
@@ -173,6 +179,9 @@ namespace Tests
             Vector3 at = items[3].localPosition;
             Host.Step(10);
             Assert.Equal(at, items[3].localPosition);
+            slot.Duration = 1f;
+            Assert.Equal(3, RollUntilStopped(slot, 3));
+            Assert.Equal(Vector3.zero, items[3].localPosition);
         }
 
         [Fact]
@@ -295,6 +304,14 @@ namespace Tests
             sm.SetChannelSoundOff("Music", true);
             Assert.True(sm.GetChannelSoundOff("Music"));
             Assert.False(bgm.isPlaying);
+            LocalDB.musicVolume = 0.4f;
+            sm.SetChannelSoundOff("Music", false);
+            Assert.True(bgm.isPlaying);
+            Assert.Equal(0.4f, bgm.volume);
+            IceAudio sound = sm.GetAudioPlayer("Sound");
+            AudioSource made = sound.GetAudioSource("bgm", true);
+            Assert.Same(made, sound.GetAudioSource("bgm"));
+            Assert.Equal("bgm", made.clip.name);
 
             Exception e = Assert.Throws<Exception>(() => sm.Play("Sound", "nope"));
             Assert.Equal("The AudioClip nope doesn't exist in the path Audio/nope!", e.Message);

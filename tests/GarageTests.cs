@@ -82,6 +82,10 @@ namespace Tests
             Assert.Equal(1500, LocalDB.gold);
             Assert.Equal(1500, PlayerPrefs.GetInt("gold"));
             Assert.Contains("[toast] You have received 500 free golds.", h.Output);
+            // back from a race, the new menu grants the free gold once
+            h.Run("click leftButtonContainer", "wait 60", "click SelectCarDlg/play", "wait 60", "key Escape", "wait 30", "click Menu", "wait 90");
+            FacadeListener.GetFreeGoldSuccess(500);
+            Assert.Equal(2000, LocalDB.gold);
         }
 
         [Fact]

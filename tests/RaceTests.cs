@@ -206,6 +206,10 @@ namespace Tests
             Ride(h, 120);
             Assert.True(LocalDB.gold >= gold + coins);
             Assert.DoesNotContain("HandDlg/content", h.Show());
+            // a combo of 9 runs out: the digit shows 1 again
+            G.CombosTimes = 9;
+            G.CombosTimes = 1;
+            Assert.Equal(9, h.Get<UISpriteAnimation>("CombosTimesUnits").currentFrame);
         }
 
         [Fact]
@@ -231,12 +235,17 @@ namespace Tests
             Assert.True(car.IsCollider);
             Assert.Equal(1, LocalDB.destroyPoliceCarNum);
             Assert.True(GameObject.Find("Audio:car-collision").audio.isPlaying);
+            // the wreck kept ahead on the road: it stays until its slow-down ends, once
+            police.SetZ(Moto.z + 300, false);
             Ride(h, 120);
             Assert.True(LocalDB.gold >= gold + coins);
             Assert.Equal(1, LocalDB.getAchievementStatus(1));
             Ride(h, 100);
             Assert.False(police.active);
             Assert.Null(car.transform);
+            float gone = police.LastDeactiveTime;
+            Ride(h, 200);
+            Assert.Equal(gone, police.LastDeactiveTime);
             Assert.NotNull(Await(h, p => p.active, new[] { police }, 800));
         }
 

@@ -72,7 +72,8 @@ namespace Tests
             Assert.Equal("00:00:007", TimeUtil.FormatMilliSecondsToString(7, 3));
             Assert.Equal("59:59", TimeUtil.FormatSecondToString(3599));
             Assert.Equal("1:02:05", TimeUtil.FormatSecondToString(3725));
-            Assert.Equal("", TimeUtil.FormatSecondToString(3725, false));
+            Assert.Equal("62:05", TimeUtil.FormatSecondToString(3725, false));
+            Assert.Equal("62:05:43", TimeUtil.FormatMilliSecondsToString(3725432, 2, false));
         }
 
         class Thing : IDisposable
@@ -279,9 +280,12 @@ namespace Tests
                 Assert.Equal("jar:file://" + Apk + "!/assets/", FileUtil.DEFAULT_PATH);
                 FileUtil.CreateFile("data.txt", null);
                 Assert.Equal("packed data.txt", File.ReadAllText(Path.Combine(dir, "data.txt")));
-                Assert.Null(FileUtil.ReadFile("data.txt"));
+                FileUtil.CreateFile("saved.txt", "mine");
+                Assert.Equal("mine", FileUtil.ReadFile("saved.txt"));
                 Assert.Equal("packed more.txt", FileUtil.ReadFile("more.txt"));
                 Assert.False(File.Exists(Path.Combine(dir, "more.txt")));
+                FileUtil.DeleteFile("data.txt");
+                Assert.False(File.Exists(Path.Combine(dir, "data.txt")));
             }
             finally
             {

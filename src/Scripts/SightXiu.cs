@@ -79,6 +79,7 @@ public class Sight : MonoBehaviour {
 				if (sightRed.gameObject.active){
 					sightRed.gameObject.SetActiveRecursively(false);
 					Go.killAllTweensWithTarget(sightGreen);
+					sightGreen.localScale = initialScaleGreen;
 				}
 			}
 			

@@ -504,7 +504,7 @@ public class Game : MonoBehaviour
 				scene.GenerateAllItems();
 				
 				UpdateTime();
-				UpdateScore();
+				UpdateScore(0.5f);
 				updatetime = now;
 			}
 			
@@ -573,7 +573,7 @@ public class Game : MonoBehaviour
 				ShowMyCar();
 				scene.GenerateAllItems();
 				UpdateTime();
-				UpdateScore();
+				UpdateScore(Time.deltaTime);
 				UpdateCar();
 			}
 		}
@@ -970,9 +970,9 @@ public class Game : MonoBehaviour
 		}
 	}
 	
-	private void UpdateScore() 
+	private void UpdateScore(float deltaTime) 
 	{					
-		float distanceDelta = Time.deltaTime * 90;
+		float distanceDelta = deltaTime * 90;
 		Global.m_distance += distanceDelta;
 		LocalDB.runDistance += distanceDelta;
 		
@@ -1276,7 +1276,7 @@ public class Game : MonoBehaviour
 		config.position(sight.MoveTarget.position);
 		config.setEaseType(GoEaseType.BounceOut);
 		
-		config.localRotation( new Vector3(prop.transform.localRotation.x + 360, prop.transform.localRotation.y + 360, prop.transform.localRotation.z + 360));
+		config.localRotation( new Vector3(prop.transform.localEulerAngles.x + 360, prop.transform.localEulerAngles.y + 360, prop.transform.localEulerAngles.z + 360));
 		 
 		//add tween complete update function
 		config.onComplete( (c) => {
@@ -1723,7 +1723,7 @@ public class Game : MonoBehaviour
 	}
 	
 	private static float _combosTimer = 0;
-	private static int _combosTimes = -1;
+	private static int _combosTimes = 1;
 	
 	//achievement
 	private static List<bool> hasShowedAchieSignList = new List<bool>();

@@ -117,7 +117,7 @@ public class GameMediator : Mediator
             Game.Instance.RestartGame();
             break;
         case Notifications.PAUSE_GAME:
-            if (over.isShow())
+            if (!over.isShow())
             {
                 TaltetixFacade.Instance.ShowAd(AD_MODE.ADVERCENTER, AD_POS.NORMAL);
 				pause.Show();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using NorvaDex.Patterns;
 using UnityEngine;
 
@@ -87,6 +88,7 @@ public class PoliceCar : Car
 	#endregion
 
 	float _keepChaseTime;
+	List<Car> stoppingCars = new List<Car>();
 
 	override protected void Update()
 	{
@@ -95,13 +97,15 @@ public class PoliceCar : Car
 			for (int i = activeCars.Count-1; i >= 0; i--)
 			{
 				Car car = activeCars[i];
-				if (car.IsCollider)
+				if (car.IsCollider && !stoppingCars.Contains(car))
 				{
+					stoppingCars.Add(car);
 					Go.to(car, 3f, new GoTweenConfig().floatProp("Speed", 0f).onComplete(
 						delegate(AbstractGoTween c)
 					    {
 							car.Dispose();
 							activeCars.Remove(car);
+							stoppingCars.Remove(car);
 					    })
 					);
 				}

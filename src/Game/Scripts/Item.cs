@@ -63,6 +63,8 @@ public class Item : DeObject
 	public override void SetActiveRecursively(bool value, bool recursively = true)
 	{
 		base.SetActiveRecursively(value, recursively);
+		BoxCollider bc = transform.GetComponent<BoxCollider>();
+		if (value && bc) { bc.enabled = true; }
 		if (!value) NorvaDex.Utils.SafeObjPool<GameObject>.Add(300 + Type, transform.gameObject);
 	}
 	public void MoveTo(Transform target)
@@ -84,7 +86,7 @@ public class Item : DeObject
 		if (transform != null)
         {
 			BoxCollider bc = transform.GetComponent<BoxCollider>();
-            if (bc)   { Object.Destroy(bc); }
+            if (bc)   { bc.enabled = false; }
         }
     }
 

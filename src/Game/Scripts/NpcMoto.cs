@@ -15,6 +15,7 @@ public class NpcMoto : MonoBehaviour {
 		if (Game.sight.MoveTargetCarPrevious == null)
 		{
 			Debug.LogError("MoveTargetCarPrevious == null");
+			return;
 		}
 		Game.sight.MoveTargetCarPrevious.Speed = 0;
 		Game.sight.MoveTargetCarPrevious.IsCollider = true;

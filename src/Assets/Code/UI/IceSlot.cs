@@ -96,7 +96,7 @@ public class IceSlot : MonoBehaviour
 	{
 		speed = Speed < 0f ? StartSpeed : Speed;
 		this.onComplete = onComplete;
-		speedAcc = speed * Time.deltaTime / (Duration - 1f);
+		speedAcc = speed * Time.deltaTime / Mathf.Max(Duration - 1f, Time.deltaTime);
 		if (idx < 0)
 		{
 			float roll = Random.Range(0f, 1f);

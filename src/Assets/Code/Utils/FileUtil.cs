@@ -16,12 +16,17 @@ namespace NorvaDex.Utils
 			string persistentPath = Application.persistentDataPath + "/";
 			if (!File.Exists(persistentPath + name))
 			{
+				if (content != null)
+				{
+					File.WriteAllText(persistentPath + name, content, Encoding.Default);
+					return;
+				}
 				WWW www = new WWW(path + name);
 				while (!www.isDone) {}
 				if (!string.IsNullOrEmpty(www.error))
 				{
 					Debug.Log("Error unpacking " + path + name);
-					persistentPath = string.Empty;
+					return;
 				}
 				File.WriteAllBytes(persistentPath + name, www.bytes);
 			}
@@ -39,12 +44,12 @@ namespace NorvaDex.Utils
 					Debug.Log("Error unpacking " + path + name);
 				return Encoding.Default.GetString(www.bytes);
 			}
-			return null;
+			return File.ReadAllText(persistentPath + name, Encoding.Default);
 		}
 
 		public static void DeleteFile(string name, string path = null)
 		{
-			path = path == null ? DEFAULT_PATH : path;
+			path = path == null ? Application.persistentDataPath + "/" : path;
 			File.Delete(path + name);
 		}
 	}

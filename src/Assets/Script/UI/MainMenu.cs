@@ -59,6 +59,11 @@ public class MainMenu : BaseUI
         }
     }
 
+    void OnDestroy()
+    {
+        FacadeListener.GetFreeGoldSuccessEvent -= this.getFreeGold;
+    }
+
     void Update()
     {
         if (!shouldExited)

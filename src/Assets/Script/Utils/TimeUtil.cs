@@ -36,7 +36,7 @@ namespace NorvaDex.Utils {
 			int sec = seconds - ( minute * 60 );
 
 			string resultStr = string.Empty;
-			if( 60 > minute ) {
+			if( 60 > minute || !isShowHour ) {
 				resultStr = String.Format( "{0}:{1}", minute < 10 ? ZERO + minute : minute.ToString(), sec < 10 ? ZERO + sec : sec.ToString() );
 			} else {
 				if( isShowHour ) {

@@ -70,22 +70,22 @@ public class RotateAroundTarget : MonoBehaviour
         switch (_rotateAxis)
         {
             case CommonEnum.Axis.X:
-                _newx = position * (endPosition.x - startPosition.x) + startPosition.x;
-                _newy = position * (endPosition.y - startPosition.y) + startPosition.y;
+                _newx = position * (endPosition.x - startPosition.x) + startPosition.x - rotate_point.x;
+                _newy = position * (endPosition.y - startPosition.y) + startPosition.y - rotate_point.y;
                 newPos.x = rotate_point.x + _newx;
                 newPos.y = rotate_point.y + _newy;
                 newPos.z = rotate_point.z + aParam * _newy * _newy + bParam;
                 break;
             case CommonEnum.Axis.Y:
-                _newy = position * (endPosition.y - startPosition.y) + startPosition.y;
-                _newx = position * (endPosition.x - startPosition.x) + startPosition.x;
+                _newy = position * (endPosition.y - startPosition.y) + startPosition.y - rotate_point.y;
+                _newx = position * (endPosition.x - startPosition.x) + startPosition.x - rotate_point.x;
                 newPos.y = rotate_point.y + _newy;
                 newPos.x = rotate_point.x + _newx;
                 newPos.z = rotate_point.z + aParam * _newx * _newx + bParam;
                 break;
             default:
-                _newz = position * (endPosition.z - startPosition.z) + startPosition.z;
-                _newx = position * (endPosition.x - startPosition.x) + startPosition.x;
+                _newz = position * (endPosition.z - startPosition.z) + startPosition.z - rotate_point.z;
+                _newx = position * (endPosition.x - startPosition.x) + startPosition.x - rotate_point.x;
                 newPos.z = rotate_point.z + _newz;
                 newPos.x = rotate_point.x + _newx;
                 newPos.y = rotate_point.y + aParam * _newx * _newx + bParam;
@@ -166,6 +166,7 @@ public class RotateAroundTarget : MonoBehaviour
     {
         if (target == null) {return ;}
         offset = value;
+        computeCurve();
         setPosition(position, true);//强制重算	
     }
 

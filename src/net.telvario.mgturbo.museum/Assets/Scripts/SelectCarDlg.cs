@@ -620,6 +620,7 @@ class ShowCars
         {
             var lastCar = cars[this._idx];
             lastCar.transform.parent = panel;
+            Go.killAllTweensWithTarget(lastCar.transform);
 
             leftBtn.gameObject.active = false;
             rightBtn.gameObject.active = false;

@@ -273,7 +273,7 @@ public class GameUI : MonoBehaviour
     {
         get
         {
-            return _scoreTimes.currentFrame + 1;
+            return _scoreTimes.frames - _scoreTimes.currentFrame;
         }
         set
         {
@@ -289,7 +289,7 @@ public class GameUI : MonoBehaviour
     {
         get
         {
-            return _combosTimesUnits.currentFrame + _combosTimesTens.currentFrame * 10;
+            return _combosTimesUnits.frames - _combosTimesUnits.currentFrame + (_combosTimesTens.gameObject.active ? (_combosTimesTens.frames - _combosTimesTens.currentFrame) * 10 : 0);
         }
         set
         {

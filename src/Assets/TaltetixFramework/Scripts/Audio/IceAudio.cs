@@ -289,7 +289,7 @@ public class IceAudio : MonoBehaviour
             }
             else
             {
-                ResumeAll(1);
+                ResumeAll(LocalDB.musicVolume);
             }
         }
     }
@@ -349,7 +349,10 @@ public class IceAudio : MonoBehaviour
         {
             GameObject go = new GameObject(string.Format(PATTERN_NAME, name));
             go.SetActive(true);
+            go.transform.parent = this.transform;
             audioSource = go.AddComponent<AudioSource>();
+            Init(name);
+            audioSource.clip = AUDIO_MAP[name];
         }
         return audioSource;
     }

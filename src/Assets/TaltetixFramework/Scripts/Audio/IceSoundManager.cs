@@ -111,7 +111,8 @@ public class IceSoundManager : MonoBehaviour
                 if (!channels.Contains(_channel))
                 {
                     audioPlayers.Remove(_channel);
-                    Destroy(audioPlayer.gameObject);
+                    if (Application.isPlaying) Destroy(audioPlayer.gameObject);
+                    else DestroyImmediate(audioPlayer.gameObject);
                 }
             }
         }
@@ -248,7 +249,7 @@ public class IceSoundManager : MonoBehaviour
         IceAudio player = GetAudioPlayer(channel);
         if (player != null)
         {
-            player.SetVolumeAll(volume);
+            player.SetVolumeAll(volumes[channel]);
         }
     }
     public float GetChannelVolume(string channel,float defaultVolume = 1)

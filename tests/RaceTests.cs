@@ -206,7 +206,7 @@ namespace Tests
             Ride(h, 120);
             Assert.True(LocalDB.gold >= gold + coins);
             Assert.DoesNotContain("HandDlg/content", h.Show());
-            // a combo of 9 runs out: the digit shows 1 again
+            // a combo of 9 back to 1 (as the combo timer sets it): the digit shows 1 again
             G.CombosTimes = 9;
             G.CombosTimes = 1;
             Assert.Equal(9, h.Get<UISpriteAnimation>("CombosTimesUnits").currentFrame);

@@ -1,8 +1,8 @@
-// Stand-in for LitJson's JsonMapper (LitJsonX): plain JSON through Newtonsoft.Json; ToObject gives a JSON tree (as LitJson's JsonData).
+// Stand-in for LitJson's JsonMapper: plain JSON through Newtonsoft.Json; ToObject gives a JSON tree (as LitJson's JsonData).
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-namespace LitJsonX
+namespace LitJson
 {
     public static class JsonMapper
     {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using NorvaDex.Json;
-using LitJsonX;
+using LitJson;
 
 [System.Serializable]
 public class TestObj {

@@ -977,7 +977,7 @@ public class Game : MonoBehaviour
 		LocalDB.runDistance += distanceDelta;
 		
 		Global.maxNpcCarNum = 4 + (int)( Global.m_distance/1000);
-		Global.maxNpcCarNum = Global.maxNpcCarNum>ST_COUNTDOWN?ST_COUNTDOWN:Global.maxNpcCarNum;
+		Global.maxNpcCarNum = Global.maxNpcCarNum>Global.MAX_NPCCAR_ON_SCENE?Global.MAX_NPCCAR_ON_SCENE:Global.maxNpcCarNum;
 		
 		Global.m_score += Global.m_scoreMultiFactor*distanceDelta;
 
@@ -1084,7 +1084,7 @@ public class Game : MonoBehaviour
 	{
 		Car.UpdateActiveCars(camera_transform.position.z - camera_car_init_distance );
 		
-		if(Time.frameCount % ST_COUNTDOWN == 0)
+		if(Time.frameCount % 10 == 0)
 		{
 			police.Active();
 			NpcCar.GenerateNpcCars();
@@ -1291,7 +1291,7 @@ public class Game : MonoBehaviour
 			
 			Vector3 direction = new Vector3(0, 90, 0) + target.eulerAngles; 
 			GoTweenConfig temp = new GoTweenConfig();
-			temp.position(target.position + new Vector3(0, 0,finalCameraRotateX));
+			temp.position(target.position + new Vector3(0, 0,30));
 			temp.localEulerAngles(direction);
 			Go.to( target, 0.6f, temp);
 			

@@ -156,7 +156,7 @@ public sealed class Global {
     // 每升一级最大氮气次数
     public static readonly int CAR_NITROGENTIME_CAP_PER_RANK = 2;
     // 每升一级最大得分上限
-    public static readonly int CAR_SCORE_CAP_PER_RANK = Global.MAX_RANK_SIZE;
+    public static readonly int CAR_SCORE_CAP_PER_RANK = 20;
     // 每升一级最大收集金币上限
     public static readonly int CAR_COIN_CAP_PER_RANK = 2;
 	
@@ -177,16 +177,16 @@ public sealed class Global {
     public static readonly int[] OPEN_CAR_PRIZE = new int[] { 0, 400, 1500, 2500, 3500 };
     // 金币升级
     public static readonly List<int[]> CAR_RENIFORCE_COIN_PRICE = new List<int[]>(){
-        new int[] { Global.GENERATE_ITEM_DIS, },
-        new int[] { Global.GENERATE_ITEM_DIS, },
+        new int[] { 500, },
+        new int[] { 500, },
         new int[] { 1600, 4900, },
         new int[] { 4900, 14800, }, 
         new int[] { 4900, 14800, 44500, }
     };
     // 氮气瓶升级
     public static readonly List<int[]> CAR_RENIFORCE_NITROGEN_PRICE = new List<int[]>(){
-        new int[] { Global.P_ITEM, },
-        new int[] { Global.P_ITEM,1000, },
+        new int[] { 300, },
+        new int[] { 300,1000, },
         new int[] { 1000, 3100, },
         new int[] { 1000, 3100, 9400, }, 
         new int[] { 9400, 28300 }

@@ -20,7 +20,7 @@ namespace Player
             Button("leftButtonContainer", selectCarBtn, dlg);
             Button("rightButtonContainer", selectCarBtn, dlg);
             GameObject lockPan = Player.Build.Go("lockPan", Player.Build.Go("lock", dlg));
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < Global.MAIN_MOTO_NUM; i++)
             {
                 Marks(Player.Build.Go("Moto" + i, lockPan), "lock", "unlock", "selectedLocked", "selectedUnlocked");
             }
@@ -28,7 +28,7 @@ namespace Player
             foreach (string kind in new[] { "coin", "nitrogen", "score" })
             {
                 GameObject bars = Player.Build.Go(kind + "ItemContainer", pan);
-                for (int i = 0; i < 6; i++)
+                for (int i = 0; i < Global.MAX_CAR_REINFORCED; i++)
                 {
                     Marks(Player.Build.Go("bar" + i, bars), "green", "gray");
                 }
@@ -46,7 +46,7 @@ namespace Player
             Player.Build.Go("Floor", container);
             Player.Build.Go("Panel", show);
             select.carList = new List<GameObject>();
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < Global.MAIN_MOTO_NUM; i++)
             {
                 select.carList.Add(Player.Build.Go("Moto" + i, container, typeof(MeshRenderer)));
             }

@@ -64,12 +64,12 @@ public abstract class Car : DeObject
 			this._preState = this._state;
 			switch (value)
 			{
-				case 1:
+				case ST_TURN_LEFT:
 				{
 					this.Turn(TURN_DIR.LEFT);
 					break;
 				}
-				case 2:
+				case ST_TURN_RIGHT:
 				{
 					this.Turn(TURN_DIR.RIGHT);
 					break;
@@ -110,7 +110,7 @@ public abstract class Car : DeObject
 		{
 			Debug.LogError("Npc car or moto hadn\'t band BoxCollider ");
 		}
-		this.state = 0;
+		this.state = ST_NORMAL;
 		this.SetActiveRecursively(true, true);
 		this.SetY(Car.originPosY[trans.name], false);
 		trans.eulerAngles = Car.originRotation[trans.name];
@@ -137,7 +137,7 @@ public abstract class Car : DeObject
 		}
 		component.mass = Global.NPC_CAR_MASS[car.Type];
 		component.drag = Global.NPC_CAR_DRAG[car.Type];
-		if (car.Type == 9)
+		if (car.Type == Global.POLICE_CAR_TYPE)
 		{
 			component.constraints = UnityEngine.RigidbodyConstraints.FreezePositionY | UnityEngine.RigidbodyConstraints.FreezeRotationX | UnityEngine.RigidbodyConstraints.FreezeRotationY | UnityEngine.RigidbodyConstraints.FreezeRotationZ;
 		}
@@ -151,7 +151,7 @@ public abstract class Car : DeObject
 			this.SetActiveRecursively(false, true);
 			this.IsCollider = false;
 			Animation animation = this.transform.gameObject.animation;
-			if (animation && this.Type >= 5 && this.Type <= 8)
+			if (animation && this.Type >= Global.MOTO_MIN && this.Type <= Global.MOTO_MAX)
 			{
 				foreach (AnimationState animationState in animation)
 				{
@@ -258,7 +258,7 @@ public abstract class Car : DeObject
 		float x = this.GetX(false);
 		foreach (Car activeCar in Car.activeCars)
 		{
-			if (activeCar == this || activeCar.state != 0)
+			if (activeCar == this || activeCar.state != ST_NORMAL)
 			{
 				continue;
 			}
@@ -276,26 +276,26 @@ public abstract class Car : DeObject
 			if (x1 > 0f)
 			{
 				this.turnIdx = 1;
-				this.state = 1;
+				this.state = ST_TURN_LEFT;
 			}
 			else
 			{
 				if (x1 < 0f)
 				{
 					this.turnIdx = 1;
-					this.state = 2;
+					this.state = ST_TURN_RIGHT;
 				}
 				else
 				{
 					if (UnityEngine.Random.Range(0f, 1f) < 0.5f)
 					{
 						this.turnIdx = 0;
-						this.state = 1;
+						this.state = ST_TURN_LEFT;
 					}
 					else
 					{
 						this.turnIdx = 2;
-						this.state = 2;
+						this.state = ST_TURN_RIGHT;
 					}
 				}
 			}
@@ -309,7 +309,7 @@ public abstract class Car : DeObject
 		float x = this.GetX(false);
 		foreach (Item item in GameScene.Instance.list_items)
 		{
-			if (item.Type == 5)
+			if (item.Type == Global.ITEM_OBSTACLEV)
 			{
 				float x1 = item.GetX(false) - x;
 				float z = item.GetZ(false) - this.GetZ(false);
@@ -319,20 +319,20 @@ public abstract class Car : DeObject
 				Vector3 ownSize = this.transform.collider.bounds.size;
 				float ownWidth = ownSize.x;
 				float ownDepth = ownSize.z;
-				if (x1 >= 0f && x1 < (itemWidth + ownWidth) / 2f && this.state == 0 && z <= Global.NPC_CAR_ALARM_DIS + itemDepth + ownDepth / 2f && z > itemDepth + ownDepth / 2f)
+				if (x1 >= 0f && x1 < (itemWidth + ownWidth) / 2f && this.state == ST_NORMAL && z <= Global.NPC_CAR_ALARM_DIS + itemDepth + ownDepth / 2f && z > itemDepth + ownDepth / 2f)
 				{
 					this.turnIdx = 2;
-					this.state = 2;
+					this.state = ST_TURN_RIGHT;
 					return true;
 				}
-				if (x1 < 0f && x1 > -(itemWidth + ownWidth) / 2f && this.state == 0 && z <= Global.NPC_CAR_ALARM_DIS + itemDepth + ownDepth / 2f && z > itemDepth + ownDepth / 2f)
+				if (x1 < 0f && x1 > -(itemWidth + ownWidth) / 2f && this.state == ST_NORMAL && z <= Global.NPC_CAR_ALARM_DIS + itemDepth + ownDepth / 2f && z > itemDepth + ownDepth / 2f)
 				{
 					this.turnIdx = 0;
-					this.state = 1;
+					this.state = ST_TURN_LEFT;
 					return true;
 				}
 			}
-			if (item.Type == 6)
+			if (item.Type == Global.ITEM_OBSTACLEH)
 			{
 				Vector3 size1 = item.transform.collider.bounds.size;
 				float itemWidth1 = size1.x;
@@ -343,7 +343,7 @@ public abstract class Car : DeObject
 				float ownHeight = ownSize1.y;
 				float ownDepth1 = ownSize1.z;
 				float halfSpan = (itemWidth1 + ownHeight) / 2f;
-				bool inLane = (x2 > 0f && x2 < halfSpan && this.state == 0) || (x2 < 0f && x2 > -halfSpan && this.state == 0) || x2 == 0f;
+				bool inLane = (x2 > 0f && x2 < halfSpan && this.state == ST_NORMAL) || (x2 < 0f && x2 > -halfSpan && this.state == ST_NORMAL) || x2 == 0f;
 				if (!inLane || z1 > Global.NPC_CAR_ALARM_DIS + itemDepth1 / 2f + ownDepth1 / 2f || z1 <= itemDepth1 / 2f + ownDepth1)
 				{
 					continue;
@@ -351,23 +351,23 @@ public abstract class Car : DeObject
 				if (item.GetX(false) > 0f)
 				{
 					this.turnIdx = 0;
-					this.state = 1;
+					this.state = ST_TURN_LEFT;
 					return true;
 				}
 				if (item.GetX(false) < 0f)
 				{
 					this.turnIdx = 2;
-					this.state = 2;
+					this.state = ST_TURN_RIGHT;
 					return true;
 				}
 				if (UnityEngine.Random.Range(0, 2) > 0)
 				{
 					this.turnIdx = 2;
-					this.state = 2;
+					this.state = ST_TURN_RIGHT;
 					return true;
 				}
 				this.turnIdx = 0;
-				this.state = 1;
+				this.state = ST_TURN_LEFT;
 				return true;
 			}
 		}
@@ -382,7 +382,7 @@ public abstract class Car : DeObject
 		float nearest = float.MaxValue;
 		foreach (Car activeCar in Car.activeCars)
 		{
-			if (activeCar.Type < 5 || activeCar.Type > 8 || activeCar.IsCollider)
+			if (activeCar.Type < Global.MOTO_MIN || activeCar.Type > Global.MOTO_MAX || activeCar.IsCollider)
 			{
 				continue;
 			}
@@ -416,7 +416,7 @@ public abstract class Car : DeObject
 				continue;
 			}
 			Car.AddRigidOnActiveCars();
-			if (activeCar.Type != 9)
+			if (activeCar.Type != Global.POLICE_CAR_TYPE)
 			{
 				return true;
 			}
@@ -436,7 +436,7 @@ public abstract class Car : DeObject
 		this.CurPos.z = this.CurPos.z + this.Speed * Time.deltaTime;
 		switch (this._state)
 		{
-			case 1:
+			case ST_TURN_LEFT:
 			{
 				this.Speed *= 0.98f;
 				this.CurPos = this.CurPos - Car.ALARMSPEED;
@@ -448,7 +448,7 @@ public abstract class Car : DeObject
 				this.state = this._preState;
 				break;
 			}
-			case 2:
+			case ST_TURN_RIGHT:
 			{
 				this.Speed *= 0.98f;
 				this.CurPos = this.CurPos + Car.ALARMSPEED;
@@ -501,7 +501,7 @@ public abstract class Car : DeObject
 			if (dir == TURN_DIR.LEFT)
 			{
 				Vector3 item = Car.originRotation[transform.name];
-				if (this.Type == 9 || this.Type >= 5 && this.Type <= 8)
+				if (this.Type == Global.POLICE_CAR_TYPE || this.Type >= Global.MOTO_MIN && this.Type <= Global.MOTO_MAX)
 				{
 					item.y -= 5f;
 				}
@@ -514,7 +514,7 @@ public abstract class Car : DeObject
 			else
 			{
 				Vector3 vector3 = Car.originRotation[transform.name];
-				if (this.Type == 9 || this.Type >= 5 && this.Type <= 8)
+				if (this.Type == Global.POLICE_CAR_TYPE || this.Type >= Global.MOTO_MIN && this.Type <= Global.MOTO_MAX)
 				{
 					vector3.y += 5f;
 				}

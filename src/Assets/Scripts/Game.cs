@@ -285,13 +285,13 @@ public class Game : MonoBehaviour
 		}	
 		
 		float temp = sensorAccX;
-		float dirValue = temp * Mathf.Abs(temp) * 250;	// - the counter systeam
-		float rotateValue = 60;
+		float dirValue = temp * Mathf.Abs(temp) * Global.MYMOTO_TURN_ANGLE_Z_SENCITIVITY;	// - the counter systeam
+		float rotateValue = Global.MAX_CAR_TURN_ANGLE;
 		dirValue = dirValue>=rotateValue?rotateValue:(dirValue<=-rotateValue?-rotateValue:dirValue);
 		
 	
 		
-		float pitchValue = temp * Mathf.Abs(temp) * 20;
+		float pitchValue = temp * Mathf.Abs(temp) * Global.MYMOTO_TURN_ANGLE_Y_SENCITIVITY;
 		pitchValue = pitchValue>=rotateValue?rotateValue:(pitchValue<=-rotateValue?-rotateValue:pitchValue);
 
 		
@@ -304,8 +304,8 @@ public class Game : MonoBehaviour
 		pre0SenseX = sensorAccX;
 
 		Vector3 mycarPos = mycar_transform.position;
-		float blood = 8 - (mycarPos.x > 0 ? mycarPos.x : -mycarPos.x);
-		if( blood <= 2) 
+		float blood = Global.ROAD_HALF_SIZE - (mycarPos.x > 0 ? mycarPos.x : -mycarPos.x);
+		if( blood <= Global.WARNNING_LINE) 
 		{
 			ui.ShowBlood(1.2f-blood/2);
 			if( blood <= 0) {
@@ -365,8 +365,8 @@ public class Game : MonoBehaviour
 		int screenHeight = Screen.height;
 		int screenWidth = Screen.width;
 		
-		float r = screenHeight/854.0f;
-		float s = screenWidth/480.0f;
+		float r = screenHeight/Global.SRC_HEIGHT;
+		float s = screenWidth/Global.SRC_WIDTH;
 		
 		float scale = (r+s)/2;
 		
@@ -749,7 +749,7 @@ public class Game : MonoBehaviour
 			{
 				switch (item.Type)
 				{
-				case 4:	//unKnownProps
+				case Global.ITEM_UNKNOWN:	//unKnownProps
 				{
 					if(racerStateInRun == RACER_STATE.NOPROPS || racerStateInRun == RACER_STATE.PICKINGPROPS 
 						|| racerStateInRun == RACER_STATE.HADPROPS || racerStateInRun == RACER_STATE.SIGHTING) 
@@ -775,7 +775,7 @@ public class Game : MonoBehaviour
 					scene.list_items.Remove(item);
 				}
 					break;
-				case 5:	//car-cars[4]		
+				case Global.ITEM_OBSTACLEV:	//car-cars[4]		
 				{	
 					float offset = mycar_transform.position.x - item.transform.position.x;
 					
@@ -789,8 +789,8 @@ public class Game : MonoBehaviour
 						Rigidbody rigidbody = item.transform.gameObject.GetComponent<Rigidbody>();
 						if(rigidbody == null) {
 							rigidbody = item.transform.gameObject.AddComponent<Rigidbody>();
-							rigidbody.mass = 10; 
-							rigidbody.drag = 10;
+							rigidbody.mass = Global.OBSTACLEV_MASS; 
+							rigidbody.drag = Global.OBSTACLEV_DRAG;
 							if( mycar_transform.position.x > item.transform.position.x){
 								mycar_rigidbody.AddForce( new Vector3(1.0f, 0 , -20.0f), ForceMode.Impulse);
 							}else {
@@ -801,7 +801,7 @@ public class Game : MonoBehaviour
 					}	
 				}
 					break;
-				case 6:	// - police
+				case Global.ITEM_OBSTACLEH:	// - police
 				{
 					this.state = ST_AFTER_COLLIDE;
 					moveSpeed = Vector3.zero;
@@ -810,10 +810,10 @@ public class Game : MonoBehaviour
 					}					
 				}
 					break;
-				case 0:	// - nitrogen
+				case Global.ITEM_NITROGEN:	// - nitrogen
 				{
 					last_nitrogen_time = last_nitrogen_time < 0 ? 0 : last_nitrogen_time;
-					last_nitrogen_time += NitrogenTimeCap/1.6666666f;
+					last_nitrogen_time += NitrogenTimeCap/Global.NITROGEN_EAT_TIMES_FILL_BOTTLE;
 					ui.UpdateNitrogen( last_nitrogen_time/NitrogenTimeCap );
 					last_nitrogen_time = last_nitrogen_time > NitrogenTimeCap ? NitrogenTimeCap : last_nitrogen_time;
 					
@@ -821,7 +821,7 @@ public class Game : MonoBehaviour
 					scene.list_items.Remove(item);					
 				}
 					break;
-				case 1://knife
+				case Global.ITEM_KNIFE://knife
 				{
 					if(racerStateInRun == RACER_STATE.NOPROPS || racerStateInRun == RACER_STATE.PICKINGPROPS 
 						|| racerStateInRun == RACER_STATE.HADPROPS || racerStateInRun == RACER_STATE.SIGHTING) 
@@ -833,7 +833,7 @@ public class Game : MonoBehaviour
 							prop.SetActiveRecursively(false);
 						}
 						
-						Global.propsType = 1;
+						Global.propsType = Global.ITEM_KNIFE;
 						knife.SetActiveRecursively(true);
 						racerStateInRun = RACER_STATE.PICKINGPROPS;
 						sight.Reset();
@@ -845,7 +845,7 @@ public class Game : MonoBehaviour
 					scene.list_items.Remove(item);
 				}
 					break;
-				case 2: // bottle
+				case Global.ITEM_BOTTLE: // bottle
 				{
 					if(racerStateInRun == RACER_STATE.NOPROPS || racerStateInRun == RACER_STATE.PICKINGPROPS 
 						|| racerStateInRun == RACER_STATE.HADPROPS || racerStateInRun == RACER_STATE.SIGHTING) 
@@ -857,7 +857,7 @@ public class Game : MonoBehaviour
 							prop.SetActiveRecursively(false);
 						}
 						
-						Global.propsType = 2;
+						Global.propsType = Global.ITEM_BOTTLE;
 						bottle.SetActiveRecursively(true);
 						racerStateInRun = RACER_STATE.PICKINGPROPS;
 						sight.Reset();
@@ -869,7 +869,7 @@ public class Game : MonoBehaviour
 					scene.list_items.Remove(item);
 				}
 					break;
-				case 3://stick
+				case Global.ITEM_STICK://stick
 				{
 					if(racerStateInRun == RACER_STATE.NOPROPS || racerStateInRun == RACER_STATE.PICKINGPROPS 
 						|| racerStateInRun == RACER_STATE.HADPROPS || racerStateInRun == RACER_STATE.SIGHTING) 
@@ -881,7 +881,7 @@ public class Game : MonoBehaviour
 							prop.SetActiveRecursively(false);
 						}
 							
-						Global.propsType = 3;
+						Global.propsType = Global.ITEM_STICK;
 						stick.SetActiveRecursively(true);
 						racerStateInRun = RACER_STATE.PICKINGPROPS;
 						sight.Reset();
@@ -972,11 +972,11 @@ public class Game : MonoBehaviour
 	
 	private void UpdateScore(float deltaTime) 
 	{					
-		float distanceDelta = deltaTime * 90;
+		float distanceDelta = deltaTime * Global.RUN_SPEED_PER_SEC;
 		Global.m_distance += distanceDelta;
 		LocalDB.runDistance += distanceDelta;
 		
-		Global.maxNpcCarNum = 4 + (int)( Global.m_distance/1000);
+		Global.maxNpcCarNum = Global.MIN_NPCCAR_ON_SCENE + (int)( Global.m_distance/1000);
 		Global.maxNpcCarNum = Global.maxNpcCarNum>Global.MAX_NPCCAR_ON_SCENE?Global.MAX_NPCCAR_ON_SCENE:Global.maxNpcCarNum;
 		
 		Global.m_score += Global.m_scoreMultiFactor*distanceDelta;
@@ -1342,7 +1342,7 @@ public class Game : MonoBehaviour
 	// Use this for initialization
 	void Awake ()
 	{
-		Application.targetFrameRate = 60;
+		Application.targetFrameRate = Global.FRAME_RATE;
 		
 		//加载横幅
 		IceTimer.Start(1.0f, 1, null, delegate() {
@@ -1455,9 +1455,9 @@ public class Game : MonoBehaviour
 		stick.SetActiveRecursively(false);
 		
 		propsMap.Clear();
-		propsMap.Add(1, knife);
-		propsMap.Add(2, bottle); 
-		propsMap.Add(3, stick); 
+		propsMap.Add(Global.ITEM_KNIFE, knife);
+		propsMap.Add(Global.ITEM_BOTTLE, bottle); 
+		propsMap.Add(Global.ITEM_STICK, stick); 
 		
 		isNpcMotoAnimationPlayOver = false;
 		isShowSpeedLine = false;
@@ -1480,7 +1480,7 @@ public class Game : MonoBehaviour
 		
 		
 		Global.m_gamePause = false;
-		Global.maxNpcCarNum = 4;
+		Global.maxNpcCarNum = Global.MIN_NPCCAR_ON_SCENE;
 		Global.m_score = 0;
 		Global.m_distance = 0;
 		Global.propsType = -1;
@@ -1490,7 +1490,7 @@ public class Game : MonoBehaviour
 		
 		//初始化成就弹出标识
 		hasShowedAchieSignList.Clear();
-		for(int i=0; i<5; i++) {
+		for(int i=0; i<Global.ACHIEVEMENT_NUMBER; i++) {
 			hasShowedAchieSignList.Add(false);
 		}
 

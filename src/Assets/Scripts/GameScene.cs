@@ -125,11 +125,11 @@ public class GameScene : MonoBehaviour
 			random = Random.Range(0f, 1f);
 			Vector3 generatePos = Vector3.zero;
 			if (random <= 0.3f) {
-				generatePos = new Vector3( Global.RANDOM_OBJ_POSX[0], 0, MainCameraTrans.position.z+500);
+				generatePos = new Vector3( Global.RANDOM_OBJ_POSX[0], 0, MainCameraTrans.position.z+Global.GENERATE_ITEM_DIS);
 			} else if (random <= 0.6f) {
-				generatePos = new Vector3( Global.RANDOM_OBJ_POSX[1], 0, MainCameraTrans.position.z+500);
+				generatePos = new Vector3( Global.RANDOM_OBJ_POSX[1], 0, MainCameraTrans.position.z+Global.GENERATE_ITEM_DIS);
 			} else {
-				generatePos = new Vector3( Global.RANDOM_OBJ_POSX[2], 0, MainCameraTrans.position.z+500);
+				generatePos = new Vector3( Global.RANDOM_OBJ_POSX[2], 0, MainCameraTrans.position.z+Global.GENERATE_ITEM_DIS);
 			}
 			GenerateItems(type, generatePos);
 		}
@@ -153,14 +153,14 @@ public class GameScene : MonoBehaviour
 		}
 		else
 		{
-			sceneLoop = Random.Range(2, 8);
+			sceneLoop = Random.Range(Global.MIN_SCENE_LOOP, Global.MAX_SCENE_LOOP);
 			sceneIdx = Random.Range(0, Global.MAX_SCENE_NUM);
 		}
 		if (lastScene != null)
 		{
 			lastScene.Dispose();
 		}
-		SceneObject scene = SafeObjPool<SceneObject>.Get(400 + sceneIdx);
+		SceneObject scene = SafeObjPool<SceneObject>.Get(Global.P_SCENE + sceneIdx);
 		GameObject sceneObj = scene.gameObject;
 		Transform sceneTrans = sceneObj.transform;
 		Vector3 sceneInitPos = sceneTrans.position;
@@ -198,7 +198,7 @@ public class GameScene : MonoBehaviour
 		}
 		list_items.Clear();
 		for (int i = 0; i < Global.NPC_CAR_NAME.Length; i++) {
-			foreach (GameObject go in SafeObjPool<GameObject>.GetPool(200 + i)) {
+			foreach (GameObject go in SafeObjPool<GameObject>.GetPool(Global.P_CAR + i)) {
 				Rigidbody rb = go.GetComponent<Rigidbody>();
 				if (rb != null) {
 					Destroy (rb);
@@ -208,7 +208,7 @@ public class GameScene : MonoBehaviour
 		}
 		for (int i = 0; i < Global.ITEM_NAME.Length; i++)
 		{
-			foreach (GameObject item in SafeObjPool<GameObject>.GetPool(300 + i))
+			foreach (GameObject item in SafeObjPool<GameObject>.GetPool(Global.P_ITEM + i))
 			{
 				BoxCollider bc = item.GetComponent<BoxCollider>();
 				if (bc == null) { item.AddComponent<BoxCollider>(); }

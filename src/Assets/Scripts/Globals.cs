@@ -285,7 +285,7 @@ public sealed class Global {
 
     public static int propsType = -1;
     //当前地图的最大车辆数 默认为4
-    public static int maxNpcCarNum = 4;
+    public static int maxNpcCarNum = MIN_NPCCAR_ON_SCENE;
     #endregion
 
     #region 角色参数 BEGIN

@@ -16,7 +16,7 @@ public class PoliceCar : Car
 	static float CUTOFFPOINT_DISTANCE_TO_CHASE_LITTLE_TURN = 14f;
 	static float _lastDeactiveTime;
 	
-	public PoliceCar(Transform trans) : base(9, trans)
+	public PoliceCar(Transform trans) : base(Global.POLICE_CAR_TYPE, trans)
 	{
 		bc = trans.GetComponent<BoxCollider>();
 		if (bc == null)
@@ -141,7 +141,7 @@ public class PoliceCar : Car
 							}
 							else
 							{
-								_keepChaseTime = Time.time + Random.Range(2f, 4f);
+								_keepChaseTime = Time.time + Random.Range(Global.MIN_KEEP_CHASE_TIME, Global.MAX_KEEP_CHASE_TIME);
 							}
 						}
 					}
@@ -216,7 +216,7 @@ public class PoliceCar : Car
 					}
 					if (dir == Car.TURN_DIR.RIGHT)
 					{
-						if (CurPos.x > 8f - _width/2 && deltaX <= (_width + _motoWidth)/2)
+						if (CurPos.x > Global.ROAD_HALF_SIZE - _width/2 && deltaX <= (_width + _motoWidth)/2)
 						{
 							Turn(TURN_DIR.LEFT);
 						}
@@ -231,7 +231,7 @@ public class PoliceCar : Car
 					}
 					else if (dir == Car.TURN_DIR.LEFT)
 					{
-						if (CurPos.x < -8f + _width/2 && deltaX >= -(_width + _motoWidth)/2)
+						if (CurPos.x < -Global.ROAD_HALF_SIZE + _width/2 && deltaX >= -(_width + _motoWidth)/2)
 						{
 							Turn(TURN_DIR.RIGHT);
 						}
@@ -351,7 +351,7 @@ public class PoliceCar : Car
 	{
 		foreach (Item item in GameScene.Instance.list_items)
 		{
-			if (item.Type == 5 || item.Type == 6)
+			if (item.Type == Global.ITEM_OBSTACLEV || item.Type == Global.ITEM_OBSTACLEH)
 			{
 				if (item.collider.bounds.Intersects(collider.bounds))
 				{
@@ -373,13 +373,13 @@ public class PoliceCar : Car
 	}
 	public void Active()
 	{
-		if (Time.time - _lastDeactiveTime < 10f || active) { return;}
-		_state = 0;
+		if (Time.time - _lastDeactiveTime < Global.POLICE_ACTIVE_INTERVAL || active) { return;}
+		_state = ST_NORMAL;
 		SetActiveRecursively(true, true);
 		Speed = Random.Range(Global.NPC_CAR_SPEED[0], Global.NPC_CAR_SPEED[1]);
 		SetX(Global.RANDOM_OBJ_POSX[Random.Range(0, Global.RANDOM_OBJ_POSX.Length)], false);
 		SetY(originPosY[transform.name], false);
-		float z = Game.mycar_transform.position.z+400;
+		float z = Game.mycar_transform.position.z+Global.GENERATE_NPCCAR_DIS;
 		SetZ(z + Random.Range(Global.NPC_CAR_SPACE[0], Global.NPC_CAR_SPACE[1]), false);
 	}
 	
@@ -388,7 +388,7 @@ public class PoliceCar : Car
 		if (transform)
 		{
 			IsCollider = false;
-			_state = 0;
+			_state = ST_NORMAL;
 			_lastDeactiveTime = Time.time;
 			Rigidbody rb = transform.GetComponent<Rigidbody>();
 			if (rb != null) {

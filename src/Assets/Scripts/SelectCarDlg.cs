@@ -373,7 +373,7 @@ public class SelectCarDlg : BaseUI
             int baseCoinTotal = baseCoinRank + Global.CAR_RENIFORCE_COIN_PRICE[value].Length;
             int reinforcedCoinRank = LocalDB.getReinforcedCoinRank(value);
             baseCoinRank += reinforcedCoinRank;
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < Global.MAX_CAR_REINFORCED; i++)
             {
                 if (i < baseCoinRank)
                 {
@@ -463,7 +463,7 @@ public class SelectCarDlg : BaseUI
             int baseNitrogenTotal = baseNitrogenRank + Global.CAR_RENIFORCE_NITROGEN_PRICE[value].Length;
             int reinforcedNitrogenRank = LocalDB.getReinforcedNitrogenRank(value);
             baseNitrogenRank += reinforcedNitrogenRank;
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < Global.MAX_CAR_REINFORCED; i++)
             {
                 if (i < baseNitrogenRank)
                 {
@@ -498,7 +498,7 @@ public class SelectCarDlg : BaseUI
             int baseScoreTotal = Global.CAR_RENIFORCE_SCORE_PRICE[value].Length + baseScoreRank;
             int reinforcedScoreRank = LocalDB.getReinforcedScoreRank(value);
             baseScoreRank += reinforcedScoreRank;
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < Global.MAX_CAR_REINFORCED; i++)
             {
                 if (i < baseScoreRank)
                 {

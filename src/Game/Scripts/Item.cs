@@ -65,7 +65,7 @@ public class Item : DeObject
 		base.SetActiveRecursively(value, recursively);
 		BoxCollider bc = transform.GetComponent<BoxCollider>();
 		if (value && bc) { bc.enabled = true; }
-		if (!value) NorvaDex.Utils.SafeObjPool<GameObject>.Add(300 + Type, transform.gameObject);
+		if (!value) NorvaDex.Utils.SafeObjPool<GameObject>.Add(Global.P_ITEM + Type, transform.gameObject);
 	}
 	public void MoveTo(Transform target)
 	{
@@ -103,7 +103,7 @@ public class Item : DeObject
 	{
 		for (int i=0; i<Global.ITEM_NAME.Length; i++)
 		{
-			int key = 300 + i;
+			int key = Global.P_ITEM + i;
 			int poolSize = Global.P_SIZE_ITEM[i];
 			NorvaDex.Utils.SafeObjPool<GameObject>.Init(key, poolSize, true);
 			for (int j = 0; j < poolSize; ++j)
@@ -117,7 +117,7 @@ public class Item : DeObject
 	
 	public static Item CreateInstance(int type, Vector3 pos)
     {
-		GameObject o = NorvaDex.Utils.SafeObjPool<GameObject>.Get(300 + type);
+		GameObject o = NorvaDex.Utils.SafeObjPool<GameObject>.Get(Global.P_ITEM + type);
 		if (o == null)
 		{
 			return null;

@@ -10,13 +10,13 @@ public class NpcCar : Car
 	{
 		if (transform)  {
 			base.SetActiveRecursively(value, true);
-			if (!value) NorvaDex.Utils.SafeObjPool<GameObject>.Add(200 + Type, transform.gameObject);
+			if (!value) NorvaDex.Utils.SafeObjPool<GameObject>.Add(Global.P_CAR + Type, transform.gameObject);
 		}
 	}
 
 	static NpcCar CreateInstance(int type)
     {
-		GameObject o = NorvaDex.Utils.SafeObjPool<GameObject>.Get (200 + type);
+		GameObject o = NorvaDex.Utils.SafeObjPool<GameObject>.Get (Global.P_CAR + type);
 		if (o == null)
 		{
 			return null;
@@ -28,9 +28,9 @@ public class NpcCar : Car
 	{
 		for (int i=0; i<Global.NPC_CAR_NAME.Length; i++)
 		{
-			int key = 200 + i;
-			NorvaDex.Utils.SafeObjPool<GameObject>.Init(key, 4, true);
-			for (int j = 0; j < 4; ++j)
+			int key = Global.P_CAR + i;
+			NorvaDex.Utils.SafeObjPool<GameObject>.Init(key, Global.P_SIZE_CAR, true);
+			for (int j = 0; j < Global.P_SIZE_CAR; ++j)
 			{
 				GameObject o = GameScene.LoadGameObject(Global.NPC_CAR_NAME[i]);
 				o.SetActiveRecursively(false);
@@ -41,7 +41,7 @@ public class NpcCar : Car
 
 	public static void GenerateNpcCars()
 	{
-		if (Time.time - _lastGenerateTime < 0.5f || Car.activeCars.Count > Global.maxNpcCarNum)
+		if (Time.time - _lastGenerateTime < Global.GENERATE_NPCCAR_INTERVAL || Car.activeCars.Count > Global.maxNpcCarNum)
 		{
 			return;
 		}
@@ -63,7 +63,7 @@ public class NpcCar : Car
 		npcCar.Speed = Random.Range(Global.NPC_CAR_SPEED[0], Global.NPC_CAR_SPEED[1]);
 		npcCar.SetX(Global.RANDOM_OBJ_POSX[Random.Range(0, Global.RANDOM_OBJ_POSX.Length)], false);
 		npcCar.SetY (originPosY[npcCar.transform.name], false);
-		float z = Game.mycar_transform.position.z+400;
+		float z = Game.mycar_transform.position.z+Global.GENERATE_NPCCAR_DIS;
 		npcCar.SetZ(z + Random.Range(Global.NPC_CAR_SPACE[0], Global.NPC_CAR_SPACE[1]), false);
 		
 		_lastGenerateTime = Time.time;

@@ -64,7 +64,7 @@ public class CountDownShow : BasePopupUI
 				if (!Global.m_gamePause && 
 						!startCountDown && 
 						Input.GetMouseButtonDown (0) && 
-						Game.Instance.state == 11) {
+						Game.Instance.state == Game.ST_DEMO) {
 						StartCountDown ();		
 				}
 		}

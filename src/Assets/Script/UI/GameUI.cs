@@ -424,7 +424,7 @@ public class GameUI : MonoBehaviour
 
                 break;
             case "PauseLabel":
-                if (Game.Instance.state != 1)
+                if (Game.Instance.state != Game.ST_RUN)
                 {
                     return;
                 }

@@ -35,7 +35,7 @@ public class MainMenu : BaseUI
         FacadeListener.GetFreeGoldSuccessEvent -= this.getFreeGold;
         FacadeListener.GetFreeGoldSuccessEvent += this.getFreeGold;
         Facade.Instance.RegisterMediator(new UIMediator());
-        Application.targetFrameRate = 60;
+        Application.targetFrameRate = Global.FRAME_RATE;
         IceTimer.Start(1f, 1, null, () =>
         {
             ShowBanner();

@@ -75,12 +75,12 @@ public class OptionDlg : BaseUI
                 if (transform.parent.name == "GameDlg")
                 {
                     int state =  Game.Instance.state;
-                    if (state == 2)
+                    if (state == Game.ST_OVER)
                     {
                         facede.SendNotification(Notifications.GAME_OVER);
 
                     }
-                    if (state != 2)
+                    if (state != Game.ST_OVER)
                     {
                         facede.SendNotification(Notifications.PAUSE_GAME);
 

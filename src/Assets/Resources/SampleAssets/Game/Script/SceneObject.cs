@@ -29,7 +29,7 @@ public class SceneObject : MonoBehaviour,IDisposable
 	public void Init(){
 		enabled = false;
 		gameObject.SetActiveRecursively (false);
-		SafeObjPool<SceneObject>.Add (400 + idx, this);
+		SafeObjPool<SceneObject>.Add (Global.P_SCENE + idx, this);
 		InitPositions[idx] = transform.position;
 	}
 	
@@ -39,6 +39,6 @@ public class SceneObject : MonoBehaviour,IDisposable
 	
 	public void Dispose(){
 		gameObject.SetActiveRecursively (false);
-		SafeObjPool<SceneObject>.Add (400 + idx, this);
+		SafeObjPool<SceneObject>.Add (Global.P_SCENE + idx, this);
 	}
 }

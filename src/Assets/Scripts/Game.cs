@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using NorvaDex.Interfaces;
 using NorvaDex.Patterns;
 using NorvaDex.Utils;
 using NorvaDex;
@@ -80,7 +79,7 @@ public class Game : MonoBehaviour
 	
 	private float game_start_time;
 	private float updatetime;
-	private float last_nitrogen_time;
+	private float remaining_nitrogen_time;
 	
 	//shader
 	private Shader alphaColor_shader;
@@ -187,7 +186,7 @@ public class Game : MonoBehaviour
 						continue;
 					}
 					
-					if( last_nitrogen_time > 0 )
+					if( remaining_nitrogen_time > 0 )
 					{
 						curSpeedState = SPEED_STATE.SPEED_UP;
 						hasTouched =true;
@@ -223,7 +222,7 @@ public class Game : MonoBehaviour
 		}else {
 		
 			sensorAccX = -Input.acceleration.y * LocalDB.gravitySensor;	// - the counter systeam
-			sensorAccX = AdujustGravitySensor(sensorAccX);
+			sensorAccX = AdjustGravitySensor(sensorAccX);
 			
 			sensorAccX = (pre0SenseX+pre1SenseX+pre2SenseX+sensorAccX)/4;
 			
@@ -236,7 +235,7 @@ public class Game : MonoBehaviour
 			{	
 				if(touch.phase!=TouchPhase.Ended && touch.phase!=TouchPhase.Canceled)
 				{					
-					if( last_nitrogen_time > 0 )
+					if( remaining_nitrogen_time > 0 )
 					{
 						
 						curSpeedState = SPEED_STATE.SPEED_UP;
@@ -281,17 +280,16 @@ public class Game : MonoBehaviour
 			last_sense_time = Time.time;
 			pre0SenseX = sensorAccX;
 			//play turn sound
-			((INotifier)Facade.Instance).SendNotification("playSound", "car_turn");
+			Facade.Instance.SendNotification("playSound", "car_turn");
 		}	
 		
-		float temp = sensorAccX;
-		float dirValue = temp * Mathf.Abs(temp) * Global.MYMOTO_TURN_ANGLE_Z_SENCITIVITY;	// - the counter systeam
+		float dirValue = sensorAccX * Mathf.Abs(sensorAccX) * Global.MYMOTO_TURN_ANGLE_Z_SENCITIVITY;	// - the counter systeam
 		float rotateValue = Global.MAX_CAR_TURN_ANGLE;
 		dirValue = dirValue>=rotateValue?rotateValue:(dirValue<=-rotateValue?-rotateValue:dirValue);
 		
 	
 		
-		float pitchValue = temp * Mathf.Abs(temp) * Global.MYMOTO_TURN_ANGLE_Y_SENCITIVITY;
+		float pitchValue = sensorAccX * Mathf.Abs(sensorAccX) * Global.MYMOTO_TURN_ANGLE_Y_SENCITIVITY;
 		pitchValue = pitchValue>=rotateValue?rotateValue:(pitchValue<=-rotateValue?-rotateValue:pitchValue);
 
 		
@@ -360,7 +358,7 @@ public class Game : MonoBehaviour
 	
 	
 	
-	float AdujustGravitySensor(float src)
+	float AdjustGravitySensor(float src)
 	{
 		int screenHeight = Screen.height;
 		int screenWidth = Screen.width;
@@ -393,7 +391,7 @@ public class Game : MonoBehaviour
 	{
 		if( !Global.m_gamePause && Input.GetKeyDown(KeyCode.Escape))
 		{
-			((INotifier)Facade.Instance).SendNotification("pauseGame");
+			Facade.Instance.SendNotification("pauseGame");
 		}
 		
 		if( scene == null || Global.m_gamePause )
@@ -444,7 +442,7 @@ public class Game : MonoBehaviour
 	
 						if(!LocalDB.hasAttackingMoto) {
 							LocalDB.hasAttackingMoto = true;
-							((INotifier)Facade.Instance).SendNotification("hideHand");
+							Facade.Instance.SendNotification("hideHand");
 						}
 						ShowAttackingAnimation();
 						PlayAddCoinAnimation();
@@ -455,13 +453,13 @@ public class Game : MonoBehaviour
 						racerStateInRun = RACER_STATE.HADPROPS;
 						sight.Reset();
 						if(!LocalDB.hasAttackingMoto) {
-							((INotifier)Facade.Instance).SendNotification("hideHand");
+							Facade.Instance.SendNotification("hideHand");
 						}
 					}else if(!LocalDB.hasAttackingMoto) {
 						//显示指引
 						Vector3 target = ui.ScreenPointToUICamera( mainCamera.WorldToScreenPoint(sight.MoveTarget.position));
 						HandDlg.Positions[HandDlg.ATTACKING_MOTO] = target + new Vector3(-160.0f, 140.0f, 0.0f);
-						((INotifier)Facade.Instance).SendNotification("showHand",HandDlg.ATTACKING_MOTO);
+						Facade.Instance.SendNotification("showHand",HandDlg.ATTACKING_MOTO);
 					}
 				}
 					break;
@@ -622,7 +620,7 @@ public class Game : MonoBehaviour
 			{
 				ShowRideOnAnimation();
 				_curState = ST_RIDEON_ANIMATION;	
-				((INotifier)Facade.Instance).SendNotification("hideTouchToGo");
+				Facade.Instance.SendNotification("hideTouchToGo");
 			}
 		}
 			break;
@@ -671,8 +669,8 @@ public class Game : MonoBehaviour
 
 		if(isShowGas) 
 		{
-			last_nitrogen_time -= Time.deltaTime;
-			ui.UpdateNitrogen(last_nitrogen_time/NitrogenTimeCap);
+			remaining_nitrogen_time -= Time.deltaTime;
+			ui.UpdateNitrogen(remaining_nitrogen_time/NitrogenTimeCap);
 		}
 	}
 	
@@ -803,7 +801,7 @@ public class Game : MonoBehaviour
 					break;
 				case Global.ITEM_OBSTACLEH:	// - police
 				{
-					this.state = ST_AFTER_COLLIDE;
+					state = ST_AFTER_COLLIDE;
 					moveSpeed = Vector3.zero;
 					if(!mycar_animation.IsPlaying(Global.MOTO_ANIMATIONS_DEATH) ) {
 						mycar_animation.Play(Global.MOTO_ANIMATIONS_DEATH);
@@ -812,10 +810,10 @@ public class Game : MonoBehaviour
 					break;
 				case Global.ITEM_NITROGEN:	// - nitrogen
 				{
-					last_nitrogen_time = last_nitrogen_time < 0 ? 0 : last_nitrogen_time;
-					last_nitrogen_time += NitrogenTimeCap/Global.NITROGEN_EAT_TIMES_FILL_BOTTLE;
-					ui.UpdateNitrogen( last_nitrogen_time/NitrogenTimeCap );
-					last_nitrogen_time = last_nitrogen_time > NitrogenTimeCap ? NitrogenTimeCap : last_nitrogen_time;
+					remaining_nitrogen_time = remaining_nitrogen_time < 0 ? 0 : remaining_nitrogen_time;
+					remaining_nitrogen_time += NitrogenTimeCap/Global.NITROGEN_EAT_TIMES_FILL_BOTTLE;
+					ui.UpdateNitrogen( remaining_nitrogen_time/NitrogenTimeCap );
+					remaining_nitrogen_time = remaining_nitrogen_time > NitrogenTimeCap ? NitrogenTimeCap : remaining_nitrogen_time;
 					
 					item.Dispose();
 					scene.list_items.Remove(item);					
@@ -895,7 +893,7 @@ public class Game : MonoBehaviour
 				}
 				
 				
-				((INotifier)Facade.Instance).SendNotification("playSound", "eat_coins");
+				Facade.Instance.SendNotification("playSound", "eat_coins");
 				break;
 			}
 			
@@ -923,8 +921,8 @@ public class Game : MonoBehaviour
 	   	}
 	}
 	
-   	private int current = 1;
-   	private int next = 2;
+   	private int curSkyColorIdx = 1;
+   	private int nextSkyColorIdx = 2;
    	
    	private float skyBoxTimer = 0;
    	
@@ -933,11 +931,11 @@ public class Game : MonoBehaviour
 	   	if( skyBoxTimer > Global.SKYBOX_COLOR_CHANGE_TIME )
 	   	{
 	   		skyBoxTimer = 0;
-	   		current = next;
-	   		next = Random.Range( 0, Global.SKYBOX_COLOR.Count);
+	   		curSkyColorIdx = nextSkyColorIdx;
+	   		nextSkyColorIdx = Random.Range( 0, Global.SKYBOX_COLOR.Count);
 	   	}else {
 	   		skyBoxTimer += Time.deltaTime;
-	   		Color calColor = (skyBoxTimer * Global.SKYBOX_COLOR[next] + (Global.SKYBOX_COLOR_CHANGE_TIME-skyBoxTimer) * Global.SKYBOX_COLOR[current]) / Global.SKYBOX_COLOR_CHANGE_TIME;
+	   		Color calColor = (skyBoxTimer * Global.SKYBOX_COLOR[nextSkyColorIdx] + (Global.SKYBOX_COLOR_CHANGE_TIME-skyBoxTimer) * Global.SKYBOX_COLOR[curSkyColorIdx]) / Global.SKYBOX_COLOR_CHANGE_TIME;
 	   		skyBoxMaterialUp.SetColor("_TintColor", calColor);
 	   		skyBoxMaterialDown.SetColor("_TintColor", calColor);
 	   	}
@@ -1097,7 +1095,7 @@ public class Game : MonoBehaviour
 		Vector3 result = Vector3.zero;
 		
 		//屏幕指向世界
-		Ray cursor_location = UnityEngine.Camera.main.ScreenPointToRay(Input.mousePosition);
+		Ray cursor_location = Camera.main.ScreenPointToRay(Input.mousePosition);
 		
 		//射线碰撞条件4个参数
 		RaycastHit hit_location;
@@ -1132,7 +1130,7 @@ public class Game : MonoBehaviour
 	
 	private Vector3 GetScreenPoint(Vector3 worldPoint)
 	{
-		Vector3 screenPoint = UnityEngine.Camera.main.WorldToScreenPoint(worldPoint);
+		Vector3 screenPoint = Camera.main.WorldToScreenPoint(worldPoint);
 		return screenPoint;
 	}
 
@@ -1140,10 +1138,10 @@ public class Game : MonoBehaviour
 	public float nitrogenTime
 	{
 		get {
-			return last_nitrogen_time;
+			return remaining_nitrogen_time;
 		}
 		set {
-			last_nitrogen_time = value;
+			remaining_nitrogen_time = value;
 		}
 	}
 	
@@ -1157,8 +1155,7 @@ public class Game : MonoBehaviour
 				return;
 			}
 			
-			float _maxSpeed = maxSpeed;
-			value.z = value.z>_maxSpeed?_maxSpeed:(value.z<0?0:value.z);
+			value.z = value.z>maxSpeed?maxSpeed:(value.z<0?0:value.z);
 			
 			_moveSpeed = value;
 			
@@ -1168,12 +1165,12 @@ public class Game : MonoBehaviour
 			float averageSpeed = Global.START_CAR_SPEED.z;
 			if( currentSpeed > averageSpeed ) //计算超标速度的倍数
 			{
-				int temp = (int)( (currentSpeed-averageSpeed)/Global.SCORE_MULTI_STEP[selectCar] );
-				temp = temp<1?1:temp;
-				if(temp!=Global.m_scoreMultiFactor)
+				int multiFactor = (int)( (currentSpeed-averageSpeed)/Global.SCORE_MULTI_STEP[selectCar] );
+				multiFactor = multiFactor<1?1:multiFactor;
+				if(multiFactor!=Global.m_scoreMultiFactor)
 				{
-					ui.scoreTimes = temp;
-					Global.m_scoreMultiFactor = temp;
+					ui.scoreTimes = multiFactor;
+					Global.m_scoreMultiFactor = multiFactor;
 				}
 			}
 		}
@@ -1207,10 +1204,10 @@ public class Game : MonoBehaviour
 			if( value == SPEED_STATE.SPEED_UP )
 			{
 				//loop run sound
-	            ((INotifier)Facade.Instance).SendNotification("playSoundLoop", "run");
+	            Facade.Instance.SendNotification("playSoundLoop", "run");
 	        }else{
 	        	//stop loop play
-	             ((INotifier)Facade.Instance).SendNotification("stopSound", "run");
+	             Facade.Instance.SendNotification("stopSound", "run");
 	        }
 		}
 	}
@@ -1290,10 +1287,10 @@ public class Game : MonoBehaviour
 			anim.Play("slipdown");
 			
 			Vector3 direction = new Vector3(0, 90, 0) + target.eulerAngles; 
-			GoTweenConfig temp = new GoTweenConfig();
-			temp.position(target.position + new Vector3(0, 0,30));
-			temp.localEulerAngles(direction);
-			Go.to( target, 0.6f, temp);
+			GoTweenConfig slideConfig = new GoTweenConfig();
+			slideConfig.position(target.position + new Vector3(0, 0,30));
+			slideConfig.localEulerAngles(direction);
+			Go.to( target, 0.6f, slideConfig);
 			
 			//disable the collider
 			BoxCollider targetCollider = target.GetComponent<BoxCollider>();
@@ -1372,8 +1369,8 @@ public class Game : MonoBehaviour
 		maxSpeed = Global.MAX_CAR_SPEED[selectCar];
 		
 		//load my car
-		GameObject temp  = Resources.Load("Car/Moto"+selectCar) as GameObject;
-		mycar = Instantiate(temp) as GameObject;
+		GameObject motoPrefab  = Resources.Load("Car/Moto"+selectCar) as GameObject;
+		mycar = Instantiate(motoPrefab) as GameObject;
 		mycar.name = "MyMoto";
 		//cache value
 		mycar_transform = mycar.transform;
@@ -1433,7 +1430,7 @@ public class Game : MonoBehaviour
 		motionBlur.enabled = false;
 		speedLine.gameObject.SetActiveRecursively(false);
 		
-		last_nitrogen_time = NitrogenTimeCap;
+		remaining_nitrogen_time = NitrogenTimeCap;
 		goldThisTime = 0;
 
 		LoadMyCar();
@@ -1566,13 +1563,13 @@ public class Game : MonoBehaviour
 	{
 		state = ST_COUNTDOWN;
 		SetCarUnHiding();
-		((INotifier)Facade.Instance).SendNotification("countdown");
+		Facade.Instance.SendNotification("countdown");
 	}
 	
 	public void WaitTouchToGo()
 	{
 		state = ST_READYTORIDE;
-		((INotifier)Facade.Instance).SendNotification("touchToGo");
+		Facade.Instance.SendNotification("touchToGo");
 	}
 	
 	public void RotateCamera()
@@ -1604,7 +1601,7 @@ public class Game : MonoBehaviour
 		ui.StartGame();
 		
 		//bgmusic		
-		((INotifier)Facade.Instance).SendNotification("playBgMusic");
+		Facade.Instance.SendNotification("playBgMusic");
 	}
 	
 	public void Resume()
@@ -1633,7 +1630,7 @@ public class Game : MonoBehaviour
 	*/
 	void OnApplicationFocus(bool value) {
 		if( Global.m_gamePause == false && value == true) {
-			((INotifier)Facade.Instance).SendNotification("pauseGame");
+			Facade.Instance.SendNotification("pauseGame");
 		}
 	}
 	
@@ -1669,12 +1666,12 @@ public class Game : MonoBehaviour
 					curSpeedState = SPEED_STATE.NORMAL;
 					_curState = -1;
 					ui.gameObject.SetActiveRecursively(false);//fixed
-					((INotifier)Facade.Instance).SendNotification("gameOver");
+					Facade.Instance.SendNotification("gameOver");
 				}
 					break;
 				case ST_AFTER_COLLIDE:
 				{
-					((INotifier)Facade.Instance).SendNotification("playSound", "car-collision");
+					Facade.Instance.SendNotification("playSound", "car-collision");
 					speed_after_collide = 0.5f;
 					_moveSpeed = Global.START_CAR_SPEED*0.5f;
 				}
@@ -1692,22 +1689,22 @@ public class Game : MonoBehaviour
 	
 	public int NitrogenTimeCap {
 		get {
-			int curCarRank = LocalDB.selectCar;
-			return (Global.CAR_NITROGEN_RANK[curCarRank] + LocalDB.getReinforcedNitrogenRank(curCarRank)) * Global.CAR_NITROGENTIME_CAP_PER_RANK + Global.CAR_BASE_NITROGENTIME_CAP;
+			int curCar = LocalDB.selectCar;
+			return (Global.CAR_NITROGEN_RANK[curCar] + LocalDB.getReinforcedNitrogenRank(curCar)) * Global.CAR_NITROGENTIME_CAP_PER_RANK + Global.CAR_BASE_NITROGENTIME_CAP;
 		}
 	}
 	
 	public int ScoreCap {
 		get {
-			int curCarRank = LocalDB.selectCar;
-			return (Global.CAR_SCORE_RANK[curCarRank] + LocalDB.getReinforcedScoreRank(curCarRank)) * Global.CAR_SCORE_CAP_PER_RANK + Global.CAR_BASE_SCORE_CAP + (CombosTimes-1)*50 ;
+			int curCar = LocalDB.selectCar;
+			return (Global.CAR_SCORE_RANK[curCar] + LocalDB.getReinforcedScoreRank(curCar)) * Global.CAR_SCORE_CAP_PER_RANK + Global.CAR_BASE_SCORE_CAP + (CombosTimes-1)*50 ;
 		}	
 	}
 	
 	public int CoinCap {
 		get {
-			int curCarRank = LocalDB.selectCar;
-			return ( Global.CAR_COIN_RANK[curCarRank] + LocalDB.getReinforcedCoinRank(curCarRank)) * Global.CAR_COIN_CAP_PER_RANK + Global.CAR_BASE_COIN_CAP + (CombosTimes-1) ;
+			int curCar = LocalDB.selectCar;
+			return ( Global.CAR_COIN_RANK[curCar] + LocalDB.getReinforcedCoinRank(curCar)) * Global.CAR_COIN_CAP_PER_RANK + Global.CAR_BASE_COIN_CAP + (CombosTimes-1) ;
 		}
 	}
 	

@@ -24,14 +24,14 @@ public class GameMediator : Mediator
 	override public void OnRegister()
 	{
 		LocalDB.Init();
-        Transform game = GameObject.Find("/UIRoot/Camera/Anchor").transform.Find("GameDlg");
-		loading = game.Find("Loading").GetComponent<Loading>();
-		countDown = game.Find("CountDown").GetComponent<CountDownShow>();
-		touchToGo = game.Find("TouchToGo").GetComponent<TouchToGoShow>();
-		over = game.Find("DlgOver").GetComponent<OverDlg>();
-		pause = game.Find("DlgPause").GetComponent<PauseDlg>();
-		optionDlg = game.Find("OptionDlg").GetComponent<OptionDlg>();
-		handDlg = game.Find("HandDlg").GetComponent<HandDlg>();
+        Transform gameDlg = GameObject.Find("/UIRoot/Camera/Anchor").transform.Find("GameDlg");
+		loading = gameDlg.Find("Loading").GetComponent<Loading>();
+		countDown = gameDlg.Find("CountDown").GetComponent<CountDownShow>();
+		touchToGo = gameDlg.Find("TouchToGo").GetComponent<TouchToGoShow>();
+		over = gameDlg.Find("DlgOver").GetComponent<OverDlg>();
+		pause = gameDlg.Find("DlgPause").GetComponent<PauseDlg>();
+		optionDlg = gameDlg.Find("OptionDlg").GetComponent<OptionDlg>();
+		handDlg = gameDlg.Find("HandDlg").GetComponent<HandDlg>();
 		
 		/* 隐藏对话框 */
 		loading.RemoveSelf();
@@ -100,8 +100,7 @@ public class GameMediator : Mediator
 		case Notifications.PLAY_SOUND_LOOP:
 			if (soundManager != null)
 			{
-				string audioName = body.ToString();
-				soundManager.Play("Sound", audioName, true, LocalDB.soundVolume, 1f, AudioRolloffMode.Linear);
+				soundManager.Play("Sound", body.ToString(), true, LocalDB.soundVolume, 1f, AudioRolloffMode.Linear);
 			}
 			break;
 		case Notifications.PLAY_BGMUSIC:

@@ -193,7 +193,7 @@ public class GameScene : MonoBehaviour
 			Item item = list_items[i];
 			BoxCollider bc = item.GetComponent<BoxCollider>();
 			if (bc == null) { item.AddComponent<BoxCollider>(); }
-			item.transform.position = list_items[i].ItemInitPosition; 
+			item.transform.position = item.ItemInitPosition; 
 			item.SetActiveRecursively(false, true);
 		}
 		list_items.Clear();

@@ -60,21 +60,21 @@ public class OverDlg : PauseDlg
     void OnClick()
     {
         IFacade facade = Facade.Instance;
-        ((INotifier)facade).SendNotification("playSound", "click");
+        facade.SendNotification("playSound", "click");
         var obj = UICamera.lastHit.collider.gameObject;
         switch (obj.name)
         {
             case "Menu":
                 Hide();
-                ((INotifier)facade).SendNotification("showMain");
+                facade.SendNotification("showMain");
                 break;
             case "Restart":
                 transform.parent.gameObject.SetActiveRecursively(false);
-                ((INotifier)facade).SendNotification("restartGame");
+                facade.SendNotification("restartGame");
                 break;
             case "Option":
                 selfEnabled = false;
-                ((INotifier)facade).SendNotification("showOption");
+                facade.SendNotification("showOption");
                 break;
             case "Submit":
                 Commit();

@@ -76,25 +76,25 @@ public class PauseDlg : BasePopupUI
     void OnClick()
     {
         IFacade facade = Facade.Instance;
-        ((INotifier)facade).SendNotification("playSound", "click");
+        facade.SendNotification("playSound", "click");
         var obj = UICamera.lastHit.collider.gameObject;
         switch (obj.name)
         {
             case "Resume":
                 Hide();
-                ((INotifier)facade).SendNotification("resumeGame");
+                facade.SendNotification("resumeGame");
                 break;
             case "Menu":
                 transform.parent.gameObject.SetActiveRecursively(false);
-                ((INotifier)facade).SendNotification("showMain");
+                facade.SendNotification("showMain");
                 break;
             case "Restart":
                 selfEnabled = false;
-                ((INotifier)facade).SendNotification("restartGame");
+                facade.SendNotification("restartGame");
                 break;
             case "Option":
                 selfEnabled = false;
-                ((INotifier)facade).SendNotification("showOption");
+                facade.SendNotification("showOption");
                 break;
             case "More":
                 TaltetixFacade.Instance.ShowMoreGame(true);

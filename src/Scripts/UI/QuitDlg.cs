@@ -1,7 +1,6 @@
 using UnityEngine;
 using Holoville.HOTween;
 using NorvaDex.Patterns;
-using NorvaDex.Interfaces;
 
 public class QuitDlg : ConfirmDlg
 {
@@ -21,7 +20,7 @@ public class QuitDlg : ConfirmDlg
 
     public override void OnBtnClick()
     {
-        ((INotifier)Facade.Instance).SendNotification("playSound", "click");
+        Facade.Instance.SendNotification("playSound", "click");
         var obj = UICamera.lastHit.collider.gameObject;
         switch (obj.name)
         {

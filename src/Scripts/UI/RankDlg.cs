@@ -42,16 +42,16 @@ public class RankDlg : BaseUI
     void OnClick()
     {
         IFacade facade = Facade.Instance;
-        ((INotifier)facade).SendNotification("playSound", "click");
+        facade.SendNotification("playSound", "click");
         var obj = UICamera.lastHit.collider.gameObject;
         if (obj.name.Equals("backBtn"))
         {
-            ((INotifier)facade).SendNotification("showMain");
+            facade.SendNotification("showMain");
             Hide();
         }
         if (obj.name.Equals("rate"))
         {
-            ((INotifier)facade).SendNotification("showRate", gameObject);
+            facade.SendNotification("showRate", gameObject);
         }
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using NorvaDex.Interfaces;
 using NorvaDex.Patterns;
 
 
@@ -8,7 +7,7 @@ public class ReinforcedConfirmedDlg : ConfirmDlg
     protected override void OnConfirm()
     {
         Hide();
-        ((INotifier)Facade.Instance).SendNotification("reinforcedCar", gameObject);
+        Facade.Instance.SendNotification("reinforcedCar", gameObject);
     }
 
     protected virtual void OnCancel()

@@ -21,9 +21,9 @@ public class AutoRotateAroundPoint : MonoBehaviour
 
 	private float _itemLength = -1f;
 
-	private AutoRotateAroundPoint.ITEMSTATE stateOne;
+	private ITEMSTATE stateOne;
 
-	private AutoRotateAroundPoint.ITEMSTATE stateTwo;
+	private ITEMSTATE stateTwo;
 
 	private float movedDistance;
 
@@ -40,10 +40,6 @@ public class AutoRotateAroundPoint : MonoBehaviour
 	public float rotateSpeed = 1f;
 
 	public float squareSideLength = 1f;
-
-	public AutoRotateAroundPoint()
-	{
-	}
 
 	private void Awake()
 	{
@@ -63,8 +59,8 @@ public class AutoRotateAroundPoint : MonoBehaviour
 				if (Mathf.Abs(movedDistance) <= squareSideLength - ItemLength)
 				{
 					Vector3 stepOne = moveDirOne * Time.deltaTime * rotateSpeed;
-					movedDistance = movedDistance + stepOne.x;
-					itemOne.position = itemOne.position + stepOne;
+					movedDistance += stepOne.x;
+					itemOne.position += stepOne;
 					break;
 				}
 				else
@@ -90,9 +86,9 @@ public class AutoRotateAroundPoint : MonoBehaviour
 					{
 						Vector3 stepOne = moveDirOne * Time.deltaTime * rotateSpeed;
 						Vector3 stepTwo = moveDirTwo * Time.deltaTime * rotateSpeed;
-						movedDistance = movedDistance + stepOne.x;
-						itemOne.position = itemOne.position + stepOne;
-						itemTwo.position = itemTwo.position + stepTwo;
+						movedDistance += stepOne.x;
+						itemOne.position += stepOne;
+						itemTwo.position += stepTwo;
 						break;
 					}
 					else
@@ -112,8 +108,8 @@ public class AutoRotateAroundPoint : MonoBehaviour
 				if (Mathf.Abs(movedDistance) <= squareSideLength - ItemLength)
 				{
 					Vector3 stepOne = moveDirOne * Time.deltaTime * rotateSpeed;
-					movedDistance = movedDistance + stepOne.y;
-					itemOne.position = itemOne.position + stepOne;
+					movedDistance += stepOne.y;
+					itemOne.position += stepOne;
 					break;
 				}
 				else
@@ -139,9 +135,9 @@ public class AutoRotateAroundPoint : MonoBehaviour
 					{
 						Vector3 stepOne = moveDirOne * Time.deltaTime * rotateSpeed;
 						Vector3 stepTwo = moveDirTwo * Time.deltaTime * rotateSpeed;
-						movedDistance = movedDistance + stepOne.y;
-						itemOne.position = itemOne.position + stepOne;
-						itemTwo.position = itemTwo.position + stepTwo;
+						movedDistance += stepOne.y;
+						itemOne.position += stepOne;
+						itemTwo.position += stepTwo;
 						break;
 					}
 					else
@@ -161,8 +157,8 @@ public class AutoRotateAroundPoint : MonoBehaviour
 				if (Mathf.Abs(movedDistance) <= squareSideLength - ItemLength)
 				{
 					Vector3 stepOne = moveDirOne * Time.deltaTime * rotateSpeed;
-					movedDistance = movedDistance + stepOne.x;
-					itemOne.position = itemOne.position + stepOne;
+					movedDistance += stepOne.x;
+					itemOne.position += stepOne;
 					break;
 				}
 				else
@@ -188,9 +184,9 @@ public class AutoRotateAroundPoint : MonoBehaviour
 					{
 						Vector3 stepOne = moveDirOne * Time.deltaTime * rotateSpeed;
 						Vector3 stepTwo = moveDirTwo * Time.deltaTime * rotateSpeed;
-						movedDistance = movedDistance + stepOne.x;
-						itemOne.position = itemOne.position + stepOne;
-						itemTwo.position = itemTwo.position + stepTwo;
+						movedDistance += stepOne.x;
+						itemOne.position += stepOne;
+						itemTwo.position += stepTwo;
 						break;
 					}
 					else
@@ -210,8 +206,8 @@ public class AutoRotateAroundPoint : MonoBehaviour
 				if (Mathf.Abs(movedDistance) <= squareSideLength - ItemLength)
 				{
 					Vector3 stepOne = moveDirOne * Time.deltaTime * rotateSpeed;
-					movedDistance = movedDistance + stepOne.y;
-					itemOne.position = itemOne.position + stepOne;
+					movedDistance += stepOne.y;
+					itemOne.position += stepOne;
 					break;
 				}
 				else
@@ -237,9 +233,9 @@ public class AutoRotateAroundPoint : MonoBehaviour
 					{
 						Vector3 stepOne = moveDirOne * Time.deltaTime * rotateSpeed;
 						Vector3 stepTwo = moveDirTwo * Time.deltaTime * rotateSpeed;
-						movedDistance = movedDistance + stepOne.y;
-						itemOne.position = itemOne.position + stepOne;
-						itemTwo.position = itemTwo.position + stepTwo;
+						movedDistance += stepOne.y;
+						itemOne.position += stepOne;
+						itemTwo.position += stepTwo;
 						break;
 					}
 					else

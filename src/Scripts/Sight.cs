@@ -43,9 +43,9 @@ public class Sight : MonoBehaviour {
 			Vector3 targetOnSightY = new Vector3(_moveTarget.position.x, sightGreen.position.y, _moveTarget.position.z);
 			sightGreen.position = Vector3.MoveTowards(sightGreen.position, targetOnSightY, Time.deltaTime * 250);
 			
-			float tempX = sightGreen.position.x - _moveTarget.position.x;
-			float tempZ = sightGreen.position.z - _moveTarget.position.z;
-			if(Mathf.Sqrt(Mathf.Pow(tempX, 2) + Mathf.Pow (tempZ,2)) < Time.deltaTime * 500){
+			float dx = sightGreen.position.x - _moveTarget.position.x;
+			float dz = sightGreen.position.z - _moveTarget.position.z;
+			if(Mathf.Sqrt(Mathf.Pow(dx, 2) + Mathf.Pow (dz,2)) < Time.deltaTime * 500){
 				sightGreen.position = new Vector3(_moveTarget.position.x, sightGreen.position.y, _moveTarget.position.z);
 				sightGreen.parent = _moveTarget;
 				isEndSighting = true;
@@ -59,8 +59,7 @@ public class Sight : MonoBehaviour {
 					sightRed.gameObject.SetActiveRecursively(true);
 				}
 				
-				Vector3 redPositon = new Vector3(_startObject.position.x,sightGreen.position.y, sightGreen.position.z);
-				sightRed.position = redPositon;
+				sightRed.position = new Vector3(_startObject.position.x,sightGreen.position.y, sightGreen.position.z);
 				
 				
 				if (sightGreenTimer < Global.SIGHT_GREEN_SCALE_TIME) {
@@ -96,8 +95,7 @@ public class Sight : MonoBehaviour {
 		_startObject = startObject;
 		_moveCar = endObject;
 		_moveTarget = endObject.transform;
-		Vector3 tempPosition = new Vector3(_startObject.position.x, sightGreen.position.y, _startObject.position.z);
-		sightGreen.position = tempPosition;
+		sightGreen.position = new Vector3(_startObject.position.x, sightGreen.position.y, _startObject.position.z);
 		isEndSighting = false;
 	}
 	

@@ -82,7 +82,6 @@ public abstract class Car : DeObject
 				}
 			}
 			this._state = value;
-			return;
 		}
 	}
 
@@ -93,7 +92,7 @@ public abstract class Car : DeObject
 		this.rightLight = trans.Find("RightLight");
 		if (this.leftLight == null || this.rightLight == null)
 		{
-			Debug.LogError("Npc car or moto hadn\'t added lights ");
+			Debug.LogError("Npc car or moto hadn't added lights ");
 		}
 		if (!Car.originRotation.ContainsKey(trans.name))
 		{
@@ -108,7 +107,7 @@ public abstract class Car : DeObject
 		this.collider = trans.GetComponent<BoxCollider>();
 		if (this.collider == null)
 		{
-			Debug.LogError("Npc car or moto hadn\'t band BoxCollider ");
+			Debug.LogError("Npc car or moto hadn't band BoxCollider ");
 		}
 		this.state = ST_NORMAL;
 		this.SetActiveRecursively(true, true);
@@ -124,24 +123,24 @@ public abstract class Car : DeObject
 		}
 	}
 
-	public static UnityEngine.Rigidbody AddRigidOnCar(Car car)
+	public static Rigidbody AddRigidOnCar(Car car)
 	{
 		if (car == null)
 		{
 			return null;
 		}
-		UnityEngine.Rigidbody component = car.transform.GetComponent<UnityEngine.Rigidbody>();
-		if (component == null)
+		Rigidbody body = car.transform.GetComponent<Rigidbody>();
+		if (body == null)
 		{
-			component = car.transform.gameObject.AddComponent<UnityEngine.Rigidbody>();
+			body = car.transform.gameObject.AddComponent<Rigidbody>();
 		}
-		component.mass = Global.NPC_CAR_MASS[car.Type];
-		component.drag = Global.NPC_CAR_DRAG[car.Type];
+		body.mass = Global.NPC_CAR_MASS[car.Type];
+		body.drag = Global.NPC_CAR_DRAG[car.Type];
 		if (car.Type == Global.POLICE_CAR_TYPE)
 		{
-			component.constraints = UnityEngine.RigidbodyConstraints.FreezePositionY | UnityEngine.RigidbodyConstraints.FreezeRotationX | UnityEngine.RigidbodyConstraints.FreezeRotationY | UnityEngine.RigidbodyConstraints.FreezeRotationZ;
+			body.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY | RigidbodyConstraints.FreezeRotationZ;
 		}
-		return component;
+		return body;
 	}
 
 	public override void Dispose()
@@ -162,10 +161,10 @@ public abstract class Car : DeObject
 					animation.Play("running");
 				}
 			}
-			UnityEngine.Rigidbody component = this.transform.GetComponent<UnityEngine.Rigidbody>();
-			if (component != null)
+			Rigidbody body = this.transform.GetComponent<Rigidbody>();
+			if (body != null)
 			{
-				UnityEngine.Object.Destroy(component);
+				UnityEngine.Object.Destroy(body);
 			}
 			this.transform = null;
 		}
@@ -231,7 +230,7 @@ public abstract class Car : DeObject
 		Car.activeCars.Clear();
 	}
 
-	public static void DealCollitionWithOtherNpcCar()
+	public static void DealCollisionWithOtherNpcCar()
 	{
 		for (int i = 0; i < Car.activeCars.Count - 1; i++)
 		{
@@ -262,25 +261,25 @@ public abstract class Car : DeObject
 			{
 				continue;
 			}
-			float x1 = activeCar.GetX(false) - x;
-			if (x1 != 0f)
+			float dx = activeCar.GetX(false) - x;
+			if (dx != 0f)
 			{
 				continue;
 			}
-			float z = activeCar.GetZ(false) - this.GetZ(false);
-			if (z > Global.NPC_CAR_ALARM_DIS || z <= 0f)
+			float dz = activeCar.GetZ(false) - this.GetZ(false);
+			if (dz > Global.NPC_CAR_ALARM_DIS || dz <= 0f)
 			{
 				continue;
 			}
-			x1 = x - Global.RANDOM_OBJ_POSX[1];
-			if (x1 > 0f)
+			float offset = x - Global.RANDOM_OBJ_POSX[1];
+			if (offset > 0f)
 			{
 				this.turnIdx = 1;
 				this.state = ST_TURN_LEFT;
 			}
 			else
 			{
-				if (x1 < 0f)
+				if (offset < 0f)
 				{
 					this.turnIdx = 1;
 					this.state = ST_TURN_RIGHT;
@@ -311,21 +310,21 @@ public abstract class Car : DeObject
 		{
 			if (item.Type == Global.ITEM_OBSTACLEV)
 			{
-				float x1 = item.GetX(false) - x;
-				float z = item.GetZ(false) - this.GetZ(false);
+				float dx = item.GetX(false) - x;
+				float dz = item.GetZ(false) - this.GetZ(false);
 				Vector3 size = item.transform.collider.bounds.size;
 				float itemWidth = size.x;
 				float itemDepth = size.z;
 				Vector3 ownSize = this.transform.collider.bounds.size;
 				float ownWidth = ownSize.x;
 				float ownDepth = ownSize.z;
-				if (x1 >= 0f && x1 < (itemWidth + ownWidth) / 2f && this.state == ST_NORMAL && z <= Global.NPC_CAR_ALARM_DIS + itemDepth + ownDepth / 2f && z > itemDepth + ownDepth / 2f)
+				if (dx >= 0f && dx < (itemWidth + ownWidth) / 2f && this.state == ST_NORMAL && dz <= Global.NPC_CAR_ALARM_DIS + itemDepth + ownDepth / 2f && dz > itemDepth + ownDepth / 2f)
 				{
 					this.turnIdx = 2;
 					this.state = ST_TURN_RIGHT;
 					return true;
 				}
-				if (x1 < 0f && x1 > -(itemWidth + ownWidth) / 2f && this.state == ST_NORMAL && z <= Global.NPC_CAR_ALARM_DIS + itemDepth + ownDepth / 2f && z > itemDepth + ownDepth / 2f)
+				if (dx < 0f && dx > -(itemWidth + ownWidth) / 2f && this.state == ST_NORMAL && dz <= Global.NPC_CAR_ALARM_DIS + itemDepth + ownDepth / 2f && dz > itemDepth + ownDepth / 2f)
 				{
 					this.turnIdx = 0;
 					this.state = ST_TURN_LEFT;
@@ -334,17 +333,17 @@ public abstract class Car : DeObject
 			}
 			if (item.Type == Global.ITEM_OBSTACLEH)
 			{
-				Vector3 size1 = item.transform.collider.bounds.size;
-				float itemWidth1 = size1.x;
-				float itemDepth1 = size1.z;
-				float x2 = item.GetX(false) - x;
-				float z1 = item.GetZ(false) - this.GetZ(false);
-				Vector3 ownSize1 = this.transform.collider.bounds.size;
-				float ownHeight = ownSize1.y;
-				float ownDepth1 = ownSize1.z;
-				float halfSpan = (itemWidth1 + ownHeight) / 2f;
-				bool inLane = (x2 > 0f && x2 < halfSpan && this.state == ST_NORMAL) || (x2 < 0f && x2 > -halfSpan && this.state == ST_NORMAL) || x2 == 0f;
-				if (!inLane || z1 > Global.NPC_CAR_ALARM_DIS + itemDepth1 / 2f + ownDepth1 / 2f || z1 <= itemDepth1 / 2f + ownDepth1)
+				Vector3 size = item.transform.collider.bounds.size;
+				float itemWidth = size.x;
+				float itemDepth = size.z;
+				float dx = item.GetX(false) - x;
+				float dz = item.GetZ(false) - this.GetZ(false);
+				Vector3 ownSize = this.transform.collider.bounds.size;
+				float ownHeight = ownSize.y;
+				float ownDepth = ownSize.z;
+				float halfSpan = (itemWidth + ownHeight) / 2f;
+				bool inLane = (dx > 0f && dx < halfSpan && this.state == ST_NORMAL) || (dx < 0f && dx > -halfSpan && this.state == ST_NORMAL) || dx == 0f;
+				if (!inLane || dz > Global.NPC_CAR_ALARM_DIS + itemDepth / 2f + ownDepth / 2f || dz <= itemDepth / 2f + ownDepth)
 				{
 					continue;
 				}
@@ -433,13 +432,13 @@ public abstract class Car : DeObject
 		this.Speed = (this.Speed < 0f ? UnityEngine.Random.Range(Global.NPC_CAR_SPEED[0], Global.NPC_CAR_SPEED[1]) : this.Speed);
 		float[] duckBounds = Global.DUCK_BOUNDS;
 		this.CurPos = this.transform.position;
-		this.CurPos.z = this.CurPos.z + this.Speed * Time.deltaTime;
+		this.CurPos.z += this.Speed * Time.deltaTime;
 		switch (this._state)
 		{
 			case ST_TURN_LEFT:
 			{
 				this.Speed *= 0.98f;
-				this.CurPos = this.CurPos - Car.ALARMSPEED;
+				this.CurPos -= Car.ALARMSPEED;
 				if (this.CurPos.x > duckBounds[this.turnIdx])
 				{
 					break;
@@ -451,7 +450,7 @@ public abstract class Car : DeObject
 			case ST_TURN_RIGHT:
 			{
 				this.Speed *= 0.98f;
-				this.CurPos = this.CurPos + Car.ALARMSPEED;
+				this.CurPos += Car.ALARMSPEED;
 				if (this.CurPos.x < duckBounds[this.turnIdx])
 				{
 					break;
@@ -494,35 +493,35 @@ public abstract class Car : DeObject
 		this.dir = dir;
 		if (dir == TURN_DIR.NORMAL)
 		{
-			GoKitTweenExtensions.eulerAnglesTo(transform, 0.3f, Car.originRotation[transform.name], false);
+			transform.eulerAnglesTo(0.3f, Car.originRotation[transform.name], false);
 		}
 		else
 		{
 			if (dir == TURN_DIR.LEFT)
 			{
-				Vector3 item = Car.originRotation[transform.name];
+				Vector3 angles = Car.originRotation[transform.name];
 				if (this.Type == Global.POLICE_CAR_TYPE || this.Type >= Global.MOTO_MIN && this.Type <= Global.MOTO_MAX)
 				{
-					item.y -= 5f;
+					angles.y -= 5f;
 				}
 				else
 				{
-					item.z -= 5f;
+					angles.z -= 5f;
 				}
-				GoKitTweenExtensions.eulerAnglesTo(transform, 0.5f, item, false);
+				transform.eulerAnglesTo(0.5f, angles, false);
 			}
 			else
 			{
-				Vector3 vector3 = Car.originRotation[transform.name];
+				Vector3 angles = Car.originRotation[transform.name];
 				if (this.Type == Global.POLICE_CAR_TYPE || this.Type >= Global.MOTO_MIN && this.Type <= Global.MOTO_MAX)
 				{
-					vector3.y += 5f;
+					angles.y += 5f;
 				}
 				else
 				{
-					vector3.z += 5f;
+					angles.z += 5f;
 				}
-				GoKitTweenExtensions.eulerAnglesTo(transform, 0.5f, vector3, false);
+				transform.eulerAnglesTo(0.5f, angles, false);
 			}
 		}
 	}
@@ -531,19 +530,19 @@ public abstract class Car : DeObject
 	{
 		for (int i = Car.activeCars.Count - 1; i >= 0; i--)
 		{
-			Car item = Car.activeCars[i];
-			if (item.transform.position.z > outSign)
+			Car car = Car.activeCars[i];
+			if (car.transform.position.z > outSign)
 			{
-				item.Update();
+				car.Update();
 			}
 			else
 			{
-				UnityEngine.BoxCollider component = item.GetComponent<UnityEngine.BoxCollider>();
-				if (component != null)
+				BoxCollider boxCollider = car.GetComponent<BoxCollider>();
+				if (boxCollider != null)
 				{
-					component.enabled = false;
+					boxCollider.enabled = false;
 				}
-				item.Dispose();
+				car.Dispose();
 				Car.activeCars.RemoveAt(i);
 			}
 		}

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class PoliceCar : Car
 {
-	UnityEngine.BoxCollider bc;
+	BoxCollider bc;
 	float _width;
 	float _length;
 	float _motoWidth;
@@ -301,7 +301,7 @@ public class PoliceCar : Car
 			directionLighting();
 		}
 		CheckCollisition();
-		DealCollitionWithOtherNpcCar();
+		DealCollisionWithOtherNpcCar();
 	}
 
 	void dodgeMoto()

@@ -82,13 +82,13 @@ public class SelectCarDlg : BaseUI
         rightBtn = transform.Find("selectCarBtn/rightButtonContainer");
     }
 
-    int frameConter = 0;
+    int frameCounter = 0;
     bool hasReachEnd = false;
 
     public void Update()
     {
-        this.frameConter++;
-        if (frameConter % 25 == 0)
+        this.frameCounter++;
+        if (frameCounter % 25 == 0)
         {
             if (hasReachEnd)
             {
@@ -126,22 +126,21 @@ public class SelectCarDlg : BaseUI
                     LocalDB.hasBuyingMoto = true;
                     Facade.Instance.SendNotification("hideHand");
                 }
-                int i = cars.idx;
-                if (LocalDB.gold < Global.CAR_PRICE[i])
+                if (LocalDB.gold < Global.CAR_PRICE[idx])
                 {
-                    shortGold = Global.CAR_PRICE[i] - LocalDB.gold;
+                    shortGold = Global.CAR_PRICE[idx] - LocalDB.gold;
                     facade.SendNotification("showNotEnoughGold", gameObject);
                 }
                 else
                 {
-                    LocalDB.gold -= Global.CAR_PRICE[i];
-                    LocalDB.saveAchievement(i + 12, 1);
-                    LocalDB.unlockCar |= (byte)(1 << i);
+                    LocalDB.gold -= Global.CAR_PRICE[idx];
+                    LocalDB.saveAchievement(idx + 12, 1);
+                    LocalDB.unlockCar |= (byte)(1 << idx);
                     LocalDB.save();
                     gold.text = LocalDB.gold.ToString();
 
-                    selectIcon = i;
-                    LocalDB.selectCar = i;
+                    selectIcon = idx;
+                    LocalDB.selectCar = idx;
                 }
                 break;
             case "play":
@@ -283,7 +282,7 @@ public class SelectCarDlg : BaseUI
         }
     }
 
-    public void ReiforcedCar()
+    public void ReinforceCar()
     {
         int i = cars.idx;
         switch (reinforcedKind)
@@ -528,15 +527,15 @@ public class SelectCarDlg : BaseUI
                 scoreItemCoinNum.gameObject.active = false;
                 scoreItemCoinFlag.gameObject.active = false;
             }
-            bool lockAble = isLocked(value);
-            buy.SetActiveRecursively(lockAble);
-            coinContainer.SetActiveRecursively(lockAble);
-            if (!lockAble)
+            bool locked = isLocked(value);
+            buy.SetActiveRecursively(locked);
+            coinContainer.SetActiveRecursively(locked);
+            if (!locked)
             {
                 LocalDB.selectCar = value;
             }
 
-            if (LocalDB.hasUpgradeMoto && !LocalDB.hasBuyingMoto && lockAble)
+            if (LocalDB.hasUpgradeMoto && !LocalDB.hasBuyingMoto && locked)
             {
                 HandDlg.Positions[HandDlg.BUYING_MOTO] = new Vector3(50.2f, 412.8f, 0f);
                 Facade.Instance.SendNotification("showHand", HandDlg.BUYING_MOTO);
@@ -545,26 +544,22 @@ public class SelectCarDlg : BaseUI
     }
     public bool isLocked(int idx)
     {
-        bool ret = ((1 << idx) & LocalDB.unlockCar) == 0;
-        return ret;
+        return ((1 << idx) & LocalDB.unlockCar) == 0;
     }
 
     public bool isReinforcedCoin(int idx, int rank)
     {
-        bool ret = ((1 << rank) & LocalDB.reinforcedCoinList[idx]) != 0;
-        return ret;
+        return ((1 << rank) & LocalDB.reinforcedCoinList[idx]) != 0;
     }
 
     public bool isReinforcedScore(int idx, int rank)
     {
-        bool ret = ((1 << rank) & LocalDB.reinforcedScoreList[idx]) != 0;
-        return ret;
+        return ((1 << rank) & LocalDB.reinforcedScoreList[idx]) != 0;
     }
 
     public bool isReinforcedNitrogen(int idx, int rank)
     {
-        bool ret = ((1 << rank) & LocalDB.reinforcedNitrogenList[idx]) != 0;
-        return ret;
+        return ((1 << rank) & LocalDB.reinforcedNitrogenList[idx]) != 0;
     }
 }
 

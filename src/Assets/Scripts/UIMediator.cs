@@ -183,7 +183,7 @@ public class UIMediator : Mediator
 			reinforcedConfirmed.Show(body as GameObject);
 			break;
 		case Notifications.REINFORCED_CAR:
-			selectCarDlg.ReiforcedCar();
+			selectCarDlg.ReinforceCar();
 			break;
 		case Notifications.LOAD_GAME:
 			loading.Load(body.ToString());

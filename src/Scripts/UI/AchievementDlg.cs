@@ -72,17 +72,17 @@ public class AchievementDlg : BaseUI
 
 		void OnClick ()
 		{
-				IFacade icf = Facade.Instance;
-				icf.SendNotification ("playSound", "click");	
+				IFacade facade = Facade.Instance;
+				facade.SendNotification ("playSound", "click");	
 		
 				GameObject go = UICamera.lastHit.collider.gameObject;
 		
 				// 返回
 				if (go.name.Equals ("backBtn")) {
-						icf.SendNotification ("showMain");
+						facade.SendNotification ("showMain");
 						Hide ();
 				} else if (go.name.Equals ("rate")) {
-						icf.SendNotification ("showRate", gameObject);
+						facade.SendNotification ("showRate", gameObject);
 				} else {
 						if (go.name.Equals ("receiveBtn")) {
 								// 成就获得界面的经验说明提示

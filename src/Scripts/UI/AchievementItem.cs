@@ -70,7 +70,7 @@ internal class AchievementItem
 
 		public bool isNewAchievement ()
 		{
-				return status == AchievementDlg.STATUS_NO_RECEIVED ? true : false;
+				return status == AchievementDlg.STATUS_NO_RECEIVED;
 		}
 
 		public int coin {

@@ -10,7 +10,7 @@ using NorvaDex.Patterns;
 //加入左右烟雾效果的显示
 public class GameUI : MonoBehaviour
 {
-    GameObject BLOOD_EFFECT;
+    GameObject bloodEffect;
 
     int selectCar;
 
@@ -80,7 +80,7 @@ public class GameUI : MonoBehaviour
         instance = this;
 
         Transform trans = this.transform;
-        BLOOD_EFFECT = trans.Find("BloodEffect").gameObject;
+        bloodEffect = trans.Find("BloodEffect").gameObject;
         _score = trans.Find("ScoreTxt").GetComponent<UILabel>();
         _coinNumTrans = trans.Find("CoinNumTxt");
         _coinNum = _coinNumTrans.GetComponent<UILabel>();
@@ -155,8 +155,7 @@ public class GameUI : MonoBehaviour
     /// <param name="scoreAniTrans">分数和动画容器Transform</param>
     public void PlayAddCoinAnimation(Transform scoreAniTrans, Vector3 screenPosition)
     {
-        var position = uiCamera.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, 0));
-        scoreAniTrans.position = position;
+        scoreAniTrans.position = uiCamera.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, 0));
         var tween = new GoTweenConfig();
         tween.position(_coinNumTrans.position, false);
         tween.setEaseType(GoEaseType.BackIn);
@@ -214,25 +213,25 @@ public class GameUI : MonoBehaviour
     /// <param name="alpha">不透明度</param>
     public void ShowBlood(float alpha = 1)
     {
-        if (BLOOD_EFFECT == null)
+        if (bloodEffect == null)
         {
             return;
         }
         if (alpha > 0)
         {
-            if (!BLOOD_EFFECT.active)
+            if (!bloodEffect.active)
             {
-                BLOOD_EFFECT.SetActiveRecursively(true);
+                bloodEffect.SetActiveRecursively(true);
             }
-            UISprite[] sprites = BLOOD_EFFECT.GetComponentsInChildren<UISprite>();
+            UISprite[] sprites = bloodEffect.GetComponentsInChildren<UISprite>();
             foreach (UISprite s in sprites)
             {
                 s.alpha = alpha;
             }
         }
-        else if (BLOOD_EFFECT.active)
+        else if (bloodEffect.active)
         {
-            BLOOD_EFFECT.SetActiveRecursively(false);
+            bloodEffect.SetActiveRecursively(false);
         }
     }
 
@@ -351,15 +350,15 @@ public class GameUI : MonoBehaviour
         {
             if (_speedNum == value || selectCar < 0)
                 return;
-            float MAX_SPEED = Global.MAX_CAR_SPEED[selectCar];
-            _speedNum = value > MAX_SPEED ? MAX_SPEED : value;
+            float maxSpeed = Global.MAX_CAR_SPEED[selectCar];
+            _speedNum = value > maxSpeed ? maxSpeed : value;
             var angles = pointer.eulerAngles;
             angles.z = 90 - _speedNum * Global.SPEED_RATE[selectCar];
             pointer.eulerAngles = angles;
-            _speedUnits.text = ((int)(_speedNum % 10)).ToString(); ;
+            _speedUnits.text = ((int)(_speedNum % 10)).ToString();
             _speedTens.text = ((int)((_speedNum % 100) / 10)).ToString();
             _speedHundred.text = ((int)(_speedNum / 100)).ToString();
-            value = 1 - _speedNum / MAX_SPEED;
+            value = 1 - _speedNum / maxSpeed;
             leftAcc.sliderValue = value;
             rightAcc.sliderValue = value;
            
@@ -416,9 +415,9 @@ public class GameUI : MonoBehaviour
     //绑定点击事件处理，必须的，如果控件是UI系统的话。
     void OnClick()
     {
-        var _name = UICamera.lastHit.collider.gameObject.name;
+        var clickedName = UICamera.lastHit.collider.gameObject.name;
 
-        switch (_name)
+        switch (clickedName)
         {
             case "BtnBrake":
 

@@ -11,21 +11,21 @@ public class HelpDlg : BaseUI
 
     void OnClick()
     {
-        IFacade facede = Facade.Instance;
+        IFacade facade = Facade.Instance;
 
-        facede.SendNotification(Notifications.PLAY_SOUND, "click");
+        facade.SendNotification(Notifications.PLAY_SOUND, "click");
 
-        GameObject gameObject = UICamera.lastHit.collider.gameObject;
-        if (gameObject.name.Equals("backBtn"))
+        GameObject go = UICamera.lastHit.collider.gameObject;
+        if (go.name.Equals("backBtn"))
         {
-            facede.SendNotification(Notifications.SHOW_MAIN);
+            facade.SendNotification(Notifications.SHOW_MAIN);
             Hide();
             return;
         }
 
-        if (gameObject.name.Equals("rate"))
+        if (go.name.Equals("rate"))
         {
-            facede.SendNotification(Notifications.SHOW_RATE, this.gameObject);
+            facade.SendNotification(Notifications.SHOW_RATE, gameObject);
         }
     }
 }

@@ -14,7 +14,7 @@ public class MainMenu : BaseUI
 
     private bool hasReachEnd = false;
 
-    private int frameConter = 0;
+    private int frameCounter = 0;
 
     private Transform playBtn;
 
@@ -83,8 +83,8 @@ public class MainMenu : BaseUI
             shouldExited = false;
             CallBack();
         }
-        frameConter++;
-        if (frameConter % 25 == 0)
+        frameCounter++;
+        if (frameCounter % 25 == 0)
         {
             if (hasReachEnd)
             {
@@ -118,17 +118,17 @@ public class MainMenu : BaseUI
 
     void OnClick()
     {
-        IFacade facede = Facade.Instance;
-        facede.SendNotification(Notifications.PLAY_SOUND, "click");
-        GameObject gameObject = UICamera.lastHit.collider.gameObject;
-        switch (gameObject.name)
+        IFacade facade = Facade.Instance;
+        facade.SendNotification(Notifications.PLAY_SOUND, "click");
+        GameObject go = UICamera.lastHit.collider.gameObject;
+        switch (go.name)
         {
             case "play":
                 if (!LocalDB.hasClickedAchievementDlg)
                 {
                     Facade.Instance.SendNotification(Notifications.HIDE_HAND);
                 }
-                facede.SendNotification(Notifications.SHOW_SELECT_CAR);
+                facade.SendNotification(Notifications.SHOW_SELECT_CAR);
                 Hide();
                 break;
             case "help":
@@ -136,7 +136,7 @@ public class MainMenu : BaseUI
                 {
                     Facade.Instance.SendNotification(Notifications.HIDE_HAND);
                 }
-                facede.SendNotification(Notifications.SHOW_HELP);
+                facade.SendNotification(Notifications.SHOW_HELP);
                 Hide();
                 break;
             case "more":
@@ -152,7 +152,7 @@ public class MainMenu : BaseUI
                 {
                     Facade.Instance.SendNotification(Notifications.HIDE_HAND);
                 }
-                facede.SendNotification(Notifications.SHOW_RANK);
+                facade.SendNotification(Notifications.SHOW_RANK);
                 Hide();
                 break;
             case "rate":
@@ -160,14 +160,14 @@ public class MainMenu : BaseUI
                 {
                     Facade.Instance.SendNotification(Notifications.HIDE_HAND);
                 }
-                facede.SendNotification(Notifications.SHOW_RATE, this.gameObject);
+                facade.SendNotification(Notifications.SHOW_RATE, gameObject);
                 break;
             case "option":
                 if (!LocalDB.hasClickedAchievementDlg)
                 {
                     Facade.Instance.SendNotification(Notifications.HIDE_HAND);
                 }
-                facede.SendNotification(Notifications.SHOW_OPTION, this.gameObject);
+                facade.SendNotification(Notifications.SHOW_OPTION, gameObject);
                 Hide();
                 break;
             case "achievement":
@@ -176,7 +176,7 @@ public class MainMenu : BaseUI
                     LocalDB.hasClickedAchievementDlg = true;
                     Facade.Instance.SendNotification(Notifications.HIDE_HAND);
                 }
-                facede.SendNotification(Notifications.SHOW_ACHIEVEMENT, this.gameObject);
+                facade.SendNotification(Notifications.SHOW_ACHIEVEMENT, gameObject);
                 Hide();
                 break;
         }
@@ -184,8 +184,7 @@ public class MainMenu : BaseUI
 
     private void showBtns(TWEEN_DIRECTION model, Transform trans)
     {
-        Vector3 pos = new Vector3();
-        pos = trans.localPosition;
+        Vector3 pos = trans.localPosition;
         Vector3 position = pos;
         if (model == TWEEN_DIRECTION.HORIZONTAL)
         {

@@ -62,34 +62,34 @@ public class OptionDlg : BaseUI
 
     void OnClick()
     {
-        IFacade facede = Facade.Instance;
-        facede.SendNotification(Notifications.PLAY_SOUND, "click");
-        GameObject gameObject = UICamera.lastHit.collider.gameObject;
-        switch (gameObject.name)
+        IFacade facade = Facade.Instance;
+        facade.SendNotification(Notifications.PLAY_SOUND, "click");
+        GameObject go = UICamera.lastHit.collider.gameObject;
+        switch (go.name)
         {
             case "backBtn":
                 if (transform.parent.name == "MainUI")
                 {
-                    facede.SendNotification(Notifications.SHOW_MAIN);
+                    facade.SendNotification(Notifications.SHOW_MAIN);
                 }
                 if (transform.parent.name == "GameDlg")
                 {
                     int state =  Game.Instance.state;
                     if (state == Game.ST_OVER)
                     {
-                        facede.SendNotification(Notifications.GAME_OVER);
+                        facade.SendNotification(Notifications.GAME_OVER);
 
                     }
                     if (state != Game.ST_OVER)
                     {
-                        facede.SendNotification(Notifications.PAUSE_GAME);
+                        facade.SendNotification(Notifications.PAUSE_GAME);
 
                     }
                 }
                 this.Hide();
                 break;
             case "rate":
-                facede.SendNotification(Notifications.SHOW_RATE, this.gameObject);
+                facade.SendNotification(Notifications.SHOW_RATE, gameObject);
                 break;
             
         }
@@ -97,35 +97,34 @@ public class OptionDlg : BaseUI
 
     void OnSliderChangeGravitySensor()
     {
-        IFacade facede = Facade.Instance;
-        facede.SendNotification(Notifications.PLAY_SOUND, "click"); 
-        float sensor = gravitySensorSlider.sliderValue;
-        LocalDB.gravitySensor = sensor;
+        IFacade facade = Facade.Instance;
+        facade.SendNotification(Notifications.PLAY_SOUND, "click"); 
+        LocalDB.gravitySensor = gravitySensorSlider.sliderValue;
     }
 
     void OnSliderChangeMusicVolume()
     {
-        IFacade facede = Facade.Instance;
-        facede.SendNotification(Notifications.PLAY_SOUND, "click");
+        IFacade facade = Facade.Instance;
+        facade.SendNotification(Notifications.PLAY_SOUND, "click");
         float volume = musicVolumeSlider.sliderValue;
         LocalDB.musicVolume = volume;
 		soundManager.SetChannelVolume ("Music", volume);
     }
     void OnSliderChangeSoundVolume()
     {
-        IFacade facede = Facade.Instance;
-        facede.SendNotification(Notifications.PLAY_SOUND, "click");
+        IFacade facade = Facade.Instance;
+        facade.SendNotification(Notifications.PLAY_SOUND, "click");
         float volume = soundVolumeSlider.sliderValue;
         LocalDB.soundVolume = volume;
 		soundManager.SetChannelVolume ("Sound", volume);
-        facede.SendNotification(Notifications.CHANGE_SOUNDVOLUME);
+        facade.SendNotification(Notifications.CHANGE_SOUNDVOLUME);
     }
 
     void OnActivateGravitySensor()
     {
 
-        IFacade facede = Facade.Instance;
-        facede.SendNotification(Notifications.PLAY_SOUND, "click");
+        IFacade facade = Facade.Instance;
+        facade.SendNotification(Notifications.PLAY_SOUND, "click");
         LocalDB.isGravitySensor = gravitySensorCheckbox.isChecked;
         if (gravitySensorCheckbox.isChecked)
         {
@@ -140,8 +139,8 @@ public class OptionDlg : BaseUI
     void OnActivateButton()
     {
 
-        IFacade facede = Facade.Instance;
-        facede.SendNotification(Notifications.PLAY_SOUND, "click");
+        IFacade facade = Facade.Instance;
+        facade.SendNotification(Notifications.PLAY_SOUND, "click");
         if (buttonCheckbox.isChecked)
         {
             gravitySensorCheckbox.isChecked = false;

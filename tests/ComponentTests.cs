@@ -212,7 +212,7 @@ namespace Tests
             FPS fps = Attach<FPS>("FPS");
             Host.Step(60);
             // the text OnGUI hands to GUI.TextField (the stand-in keeps none of it)
-            Assert.Equal("60.00 FPS", typeof(FPS).GetField("s", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fps));
+            Assert.Equal("60.00 FPS", typeof(FPS).GetField("fpsText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fps));
             Assert.Empty(Host.Output);
         }
 

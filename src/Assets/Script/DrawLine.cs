@@ -62,8 +62,7 @@ public class DrawLine : MonoBehaviour {
     private Vector3 GetLinePoint()
     {
         //将鼠标的屏幕坐标变换为世界坐标,z坐标由摄像机决定
-        Vector3 wordPoint = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Camera.main.transform.position.z * -1));
-        return wordPoint;
+        return Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Camera.main.transform.position.z * -1));
     }
 
     /// <summary>
@@ -73,8 +72,7 @@ public class DrawLine : MonoBehaviour {
     /// <returns></returns>
     private Vector3 GetScreenPoint(Vector3 worldPoint)
     {
-        Vector3 screenPoint = (Camera.main.WorldToScreenPoint(worldPoint));
-        return screenPoint;
+        return Camera.main.WorldToScreenPoint(worldPoint);
     }
 
     /// <summary>

@@ -12,8 +12,8 @@ public class TestObj {
 public class TestJson : MonoBehaviour {
 
     void Start () {
-	    int num = 100000;
-	    int backup = num;
+	    int iterations = 100000;
+	    int remaining = iterations;
 
 	    TestObj obj = new TestObj( );
 	    obj.name = "test_player";
@@ -24,31 +24,31 @@ public class TestJson : MonoBehaviour {
 	    object newObj = null;
 
 	    float curTime = Time.realtimeSinceStartup;
-	    while ( backup-- > 0 ) {
+	    while ( remaining-- > 0 ) {
 		    str = JSON.Instance.ToJSON(obj);
 	    }
 	    Debug.Log( str );
 	    Debug.Log( "FastJson serialize time : " + ( Time.realtimeSinceStartup - curTime ) * 1000 );
 
-	    backup = num;
+	    remaining = iterations;
 	    curTime = Time.realtimeSinceStartup;
-	    while ( backup-- > 0 ) {
+	    while ( remaining-- > 0 ) {
 		    newObj = JSON.Instance.ToObject( str );
 	    }
 	    Debug.Log( newObj.GetType( ) );
 	    Debug.Log( "FastJson deserialize time : " + ( Time.realtimeSinceStartup - curTime ) * 1000 );
 
-	    backup = num;
+	    remaining = iterations;
 	    curTime = Time.realtimeSinceStartup;
-	    while ( backup-- > 0 ) {
+	    while ( remaining-- > 0 ) {
 		    str = JsonMapper.ToJson( obj );
 	    }
 	    Debug.Log( str );
 	    Debug.Log( "LitJson serialize time : " + ( Time.realtimeSinceStartup - curTime ) * 1000 );
 
-	    backup = num;
+	    remaining = iterations;
 	    curTime = Time.realtimeSinceStartup;
-	    while ( backup-- > 0 ) {
+	    while ( remaining-- > 0 ) {
 		    newObj = JsonMapper.ToObject( str );
 	    }
 	    Debug.Log( newObj.GetType( ) );

@@ -31,7 +31,7 @@ namespace NorvaDex.Utils
 			yield return _async;
 		}
 
-		public static AsyncOperation @async
+		public static AsyncOperation async
 		{
 			get { return _async; }
 		}

@@ -27,8 +27,7 @@ namespace NorvaDex.Utils
 
 		public static int Next(int min, int max)
 		{
-			int value = Next(max - min) + min;
-			return value;
+			return Next(max - min) + min;
 		}
 	}
 }

@@ -166,9 +166,9 @@ public class IceAudio : MonoBehaviour
             return;
         List<string> playList = autoPlayList.GetRange(0, autoPlayList.Count);
         //如果指定的量超过列表数量，那么将全部播放
-        int num = autoPlayNum;
+        int remaining = autoPlayNum;
         int index = 0;
-        while(num-- > 0 && playList.Count > 0)
+        while(remaining-- > 0 && playList.Count > 0)
         {
             index = UnityEngine.Random.Range(0, playList.Count);
             Play(playList[index], true, volume, 1, AudioRolloffMode.Logarithmic);
@@ -178,9 +178,9 @@ public class IceAudio : MonoBehaviour
         //除了要自动播放的列表中的声音文件外，其它的都暂停
         if (playList.Count > 0)
         {
-            foreach (string lastName in playList)
+            foreach (string restName in playList)
             {
-                Pause(lastName);
+                Pause(restName);
             }            
         }
     }
@@ -209,16 +209,16 @@ public class IceAudio : MonoBehaviour
         {
             return null;
         }
-        AudioSource deadSource = null;
+        AudioSource existingSource = null;
         Transform curTrans = transform.Find(string.Format(PATTERN_NAME, name));
         if (curTrans!= null)
         {
-            deadSource = curTrans.GetComponent<AudioSource>();
-            if (deadSource != null)
+            existingSource = curTrans.GetComponent<AudioSource>();
+            if (existingSource != null)
             {
-                if (deadSource.isPlaying) return deadSource;//防止重复播放                     
-                _playSrc(deadSource, loop, volume, pitch, mode);                
-                return deadSource;
+                if (existingSource.isPlaying) return existingSource;//防止重复播放                     
+                _playSrc(existingSource, loop, volume, pitch, mode);                
+                return existingSource;
             }
         }
         if (!AUDIO_MAP.ContainsKey(name))
@@ -342,7 +342,7 @@ public class IceAudio : MonoBehaviour
     /// <returns>声音组件</returns>
     public AudioSource GetAudioSource(string name,bool autoCreate = false)
     {
-        Transform t = transform.Find(string.Format(PATTERN_NAME, name)); ;//这里不采用动态加载声音,也就是此音效必须已经加载了有效.
+        Transform t = transform.Find(string.Format(PATTERN_NAME, name));//这里不采用动态加载声音,也就是此音效必须已经加载了有效.
         AudioSource audioSource = null;
         if (t != null) audioSource = t.GetComponent<AudioSource>();
         if (audioSource == null && autoCreate)

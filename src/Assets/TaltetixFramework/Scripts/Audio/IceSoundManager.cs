@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// 使用WAVE文件格式的未压缩（Uncompress）的PCM编码，44.1khz 16位立体声， 推荐<--双击可查看详细文件类型信息
 /// Ogg Vorbis : -q 6 -s 4
 /// mp3压缩的未锁定的CBR
-/// Ogg Vorbks文件格式（顺便一提vorbis编码仅是一种与水、高通过高压损类似的有损压缩，减少mp3体积的常用方法，但此这种编程方法在通信中对音质的损失比较严重）
+/// Ogg Vorbis文件格式（顺便一提vorbis编码仅是一种与水、高通过高压损类似的有损压缩，减少mp3体积的常用方法，但此这种编程方法在通信中对音质的损失比较严重）
 /// 有关声音的格式素材请参考[TaltetixFramework\Tools\Sound\TranscodeTips.txt]
 /// 
 /// @介绍: IceSoundManager将声音按逻辑分成分成N类,如背景 背景音效, 对白, 音效... 
@@ -47,7 +47,7 @@ public class IceSoundManager : MonoBehaviour
             player = pair.Value;
             if(player == null)
             {
-                //防止其它地方直接销毁播放器，而由SoundMannager维护的情况
+                //防止其它地方直接销毁播放器，而由SoundManager维护的情况
                 channelNames.Add(pair.Key);
                 continue;
             }

@@ -38,9 +38,9 @@ public class SplashScript : MonoBehaviour
         { //if load async sence is finish execute like earthquake animation.
             enabled = false;
             UISprite[] sprites = this.gameObject.transform.GetComponentsInChildren<UISprite>();
-            foreach (UISprite ua_sprite in sprites)
+            foreach (UISprite sprite in sprites)
             {
-                Go.to(ua_sprite,  HideTime, new GoTweenConfig().floatProp("alpha", 0.0f).onComplete(delegate(AbstractGoTween arg)
+                Go.to(sprite,  HideTime, new GoTweenConfig().floatProp("alpha", 0.0f).onComplete(delegate(AbstractGoTween arg)
                 {
                     Destroy(this.gameObject.transform.root.gameObject);
                 }));

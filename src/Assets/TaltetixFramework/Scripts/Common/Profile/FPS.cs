@@ -11,7 +11,7 @@ public class FPS : MonoBehaviour
     float accum;//FPS 累积量   
     int frames;
     float timeleft;
-    private string s = " ";
+    private string fpsText = " ";
     // Use this for initialization
     void Start()
     {
@@ -28,8 +28,7 @@ public class FPS : MonoBehaviour
         if (timeleft <= 0f)//时间到
         {
             float fps = accum / frames;
-            string format = string.Format("{0:F2} FPS", fps);
-            s= format;
+            fpsText = string.Format("{0:F2} FPS", fps);
             timeleft = updateInterval;
             accum = 0f;
             frames = 0;//帧数归零
@@ -37,6 +36,6 @@ public class FPS : MonoBehaviour
     }
     void OnGUI()
     {
-        GUI.TextField(new Rect(0, Screen.height*0.2f, 100, 20),s);
+        GUI.TextField(new Rect(0, Screen.height*0.2f, 100, 20),fpsText);
     }
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Player
 {
-    // The typed commands (DESIGN.md, "The player"): each but wait and show runs one frame after it.
+    // The typed commands (README.md, "Start"): each but wait and show runs one frame after it.
     public static class Commands
     {
         private static readonly CultureInfo inv = CultureInfo.InvariantCulture;

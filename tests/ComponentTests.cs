@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Job 18: the helper components no scene holds, attached to GameObjects as a scene would.
+    // The helper components no scene holds, attached to GameObjects as a scene would.
     public class ComponentTests : HostTests
     {
         public ComponentTests()

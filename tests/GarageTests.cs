@@ -5,13 +5,13 @@ using Xunit;
 
 namespace Tests
 {
-    // Jobs 7-10 (JOBS.md): the garage through the menu scene and the player's commands.
+    // The garage through the menu scene and the player's commands.
     public class GarageTests
     {
         const string Dlg = "SelectCarDlg/";
 
         [Fact]
-        public void Job7_Browse()
+        public void Browse()
         {
             Harness h = new Harness().ToMenu();
             LocalDB.unlockCar = 5;
@@ -53,7 +53,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job8_Buy()
+        public void Buy()
         {
             // the SDK's static event outlives a test's menu (as a Unity run's): drop earlier menus' handlers
             typeof(FacadeListener).GetField("GetFreeGoldSuccessEvent", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
@@ -89,7 +89,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job9_Upgrade()
+        public void Upgrade()
         {
             Harness h = new Harness().ToMenu();
             string s = h.Run("click play", "wait 2", "click addIconCoin", "wait 30").Show();
@@ -116,7 +116,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job10_Play()
+        public void Play()
         {
             Harness h = new Harness().ToMenu();
             string s = h.Run("click play", "wait 2", "click rightButtonContainer", "wait 60", "click play", "wait 30").Show();

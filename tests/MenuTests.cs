@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Jobs 1-6 (JOBS.md) through the player's scenes and commands.
+    // The menu's screens through the player's scenes and commands.
     public class MenuTests
     {
         static bool Button(Harness h, string path)
@@ -18,7 +18,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job1_SplashThenMenu()
+        public void SplashThenMenu()
         {
             Harness h = new Harness().Run("wait 60");
             Assert.NotNull(GameObject.Find("Splash"));
@@ -37,7 +37,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job2_QuitDialog()
+        public void QuitDialog()
         {
             Harness h = new Harness().ToMenu().Run("key Escape", "wait 30");
             Assert.True(Button(h, "QuitDlg/noBtn"));
@@ -54,7 +54,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job3_HelpAndRate()
+        public void HelpAndRate()
         {
             Harness h = new Harness().ToMenu().Run("click help");
             Assert.True(Button(h, "HelpDlg/backBtn"));
@@ -71,7 +71,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job4_OptionsAndSound()
+        public void OptionsAndSound()
         {
             Harness h = new Harness().ToMenu().Run("click option", "check Checkbox");
             Assert.True(LocalDB.isGravitySensor);
@@ -97,7 +97,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job5_RankList()
+        public void RankList()
         {
             Harness h = new Harness();
             string[] names = { "ann", "bob", "cid", "dan", "eve", "fay", "gus", "hal" };
@@ -126,7 +126,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job6_Achievements()
+        public void Achievements()
         {
             Harness h = new Harness();
             LocalDB.saveAchievement(0, AchievementDlg.STATUS_NO_RECEIVED);

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Jobs 11-17 (JOBS.md): the race, through the player's scenes and commands.
+    // The race, through the player's scenes and commands.
     public class RaceTests
     {
         const BindingFlags Statics = BindingFlags.Static | BindingFlags.NonPublic;
@@ -27,7 +27,7 @@ namespace Tests
 
         static Game G { get { return Game.Instance; } }
 
-        static Vector3 Moto { get { return Game.mycar_transform.position; } }
+        static Vector3 MotoPosition { get { return Game.mycar_transform.position; } }
 
         static List<Car> Cars()
         {
@@ -56,10 +56,10 @@ namespace Tests
                 road.AddRange(GameScene.Instance.list_items.FindAll(o => o.Type >= Global.ITEM_OBSTACLEV));
                 foreach (DeObject o in road)
                 {
-                    float dz = o.active ? o.GetZ(false) - Moto.z : 99f;
-                    if (!(o is PoliceCar) && Mathf.Abs(o.GetX(false) - Moto.x) < 4 && dz < 40 && dz > -10)
+                    float dz = o.active ? o.GetZ(false) - MotoPosition.z : 99f;
+                    if (!(o is PoliceCar) && Mathf.Abs(o.GetX(false) - MotoPosition.x) < 4 && dz < 40 && dz > -10)
                     {
-                        o.SetZ(Moto.z + 300, false);
+                        o.SetZ(MotoPosition.z + 300, false);
                     }
                 }
                 h.Run("wait 1");
@@ -87,11 +87,11 @@ namespace Tests
         // Places a spawned car or item on the rider's line, dz ahead.
         static void Ahead(DeObject o, float dz)
         {
-            o.transform.position = new Vector3(Moto.x, o.transform.position.y, Moto.z + dz);
+            o.transform.position = new Vector3(MotoPosition.x, o.transform.position.y, MotoPosition.z + dz);
         }
 
         [Fact]
-        public void Job11_RaceStart()
+        public void RaceStart()
         {
             Harness h = ToGame(new Harness());
             Assert.Equal(Game.ST_ROTATE_CAMERA, G.state);
@@ -114,7 +114,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job12_Riding()
+        public void Riding()
         {
             Harness h = new Harness();
             LocalDB.runDistance = 99999f;
@@ -123,16 +123,16 @@ namespace Tests
             float road = RoadEnd();
             Assert.Equal(1, LocalDB.getAchievementStatus(2));
             Assert.True(h.Find("AchievementCue").transform.localPosition.y < 1000f);
-            float x = Moto.x;
+            float x = MotoPosition.x;
             Assert.True(x < -1f);
             h.Run("hold rightButton", "wait 5", "release");
-            Assert.True(Moto.x > x);
+            Assert.True(MotoPosition.x > x);
             h.Run("key Escape", "wait 30", "click Option", "check Checkbox", "click backBtn", "wait 30", "click Resume", "wait 40");
             Assert.True(LocalDB.isGravitySensor);
             Assert.DoesNotContain("leftButton", h.Show());
-            x = Moto.x;
+            x = MotoPosition.x;
             h.Run("tilt -0.6", "wait 10", "tilt 0");
-            Assert.True(Moto.x > x + 0.5f);
+            Assert.True(MotoPosition.x > x + 0.5f);
             float nitrogen = G.nitrogenTime;
             h.Run("touch 240 500", "wait 60");
             Assert.InRange(Game.moveSpeed.z, 85f, Game.maxSpeed);
@@ -143,16 +143,16 @@ namespace Tests
             Assert.True(int.Parse(Text(h, "ScoreTxt")) > 0);
             Assert.NotEqual("", Text(h, "TimeTxt"));
             Assert.Equal(LocalDB.gold.ToString(), Text(h, "CoinNumTxt"));
-            Assert.Contains(Cars(), c => c is NpcCar && c.GetZ(false) > Moto.z + 200);
+            Assert.Contains(Cars(), c => c is NpcCar && c.GetZ(false) > MotoPosition.z + 200);
 
-            Item box = Await(h, i => i.Type == Global.ITEM_UNKNOWN && i.GetZ(false) > Moto.z + 30, GameScene.Instance.list_items, 12000);
+            Item box = Await(h, i => i.Type == Global.ITEM_UNKNOWN && i.GetZ(false) > MotoPosition.z + 30, GameScene.Instance.list_items, 12000);
             int gold = G.goldThisTime;
             nitrogen = G.nitrogenTime = 0f;
             Ahead(box, 3);
             h.Run("wait 3");
             Assert.DoesNotContain(box, GameScene.Instance.list_items);
             Assert.True(G.goldThisTime > gold || Global.propsType > 0 || G.nitrogenTime > nitrogen);
-            Item bottle = Await(h, i => i.Type == Global.ITEM_NITROGEN && i.GetZ(false) > Moto.z + 30, GameScene.Instance.list_items);
+            Item bottle = Await(h, i => i.Type == Global.ITEM_NITROGEN && i.GetZ(false) > MotoPosition.z + 30, GameScene.Instance.list_items);
             nitrogen = G.nitrogenTime = 0f;
             Ahead(bottle, 3);
             h.Run("wait 3");
@@ -162,16 +162,16 @@ namespace Tests
         }
 
         [Fact]
-        public void Job13_Attack()
+        public void Attack()
         {
             Harness h = ToRace(new Harness());
-            Item prop = Await(h, i => i.Type >= Global.ITEM_KNIFE && i.Type <= Global.ITEM_STICK && i.transform.position.z > Moto.z + 30, GameScene.Instance.list_items);
+            Item prop = Await(h, i => i.Type >= Global.ITEM_KNIFE && i.Type <= Global.ITEM_STICK && i.transform.position.z > MotoPosition.z + 30, GameScene.Instance.list_items);
             int type = prop.Type;
             foreach (Car c in Cars())
             {
                 if (c.Type >= Global.MOTO_MIN && c.Type <= Global.MOTO_MAX)
                 {
-                    c.SetZ(Moto.z + Sight.MAX_TO_SEARCH_ATTACK + 40, false);
+                    c.SetZ(MotoPosition.z + Sight.MAX_TO_SEARCH_ATTACK + 40, false);
                 }
             }
             Ahead(prop, 3);
@@ -182,13 +182,13 @@ namespace Tests
             Assert.Equal(Game.RACER_STATE.HADPROPS, G.racerStateInRun);
             Car bike = Await(h, c => c.Type >= Global.MOTO_MIN && c.Type <= Global.MOTO_MAX && !c.IsCollider && c.state == 0, Cars());
             Ahead(bike, 60);
-            bike.SetX(Moto.x + 4, false);
+            bike.SetX(MotoPosition.x + 4, false);
             h.Run("wait 5");
             Assert.Equal(Game.RACER_STATE.SIGHTING, G.racerStateInRun);
             Assert.Same(bike, Game.sight.MoveTargetCar);
             Assert.Contains("HandDlg/content  \"Throw to the NPCMoto in a line\"", h.Show());
             int gold = LocalDB.gold, score = (int)Global.m_score, combo = G.CombosTimes;
-            bike.SetX(Moto.x, false);
+            bike.SetX(MotoPosition.x, false);
             h.Run("wait 2");
             Assert.Equal(Game.RACER_STATE.ATTACKING, G.racerStateInRun);
             Assert.Equal(combo + 1, G.CombosTimes);
@@ -213,7 +213,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job14_Police()
+        public void Police()
         {
             Harness h = ToRace(new Harness());
             PoliceCar police = G.police;
@@ -221,12 +221,12 @@ namespace Tests
             Assert.False(police.active);
             Ride(h, 60);
             Assert.True(police.active);
-            Assert.True(police.GetZ(false) > Moto.z + 400);
-            police.SetZ(Moto.z - 15, false);
-            police.SetX(Moto.x + 5, false);
+            Assert.True(police.GetZ(false) > MotoPosition.z + 400);
+            police.SetZ(MotoPosition.z - 15, false);
+            police.SetX(MotoPosition.x + 5, false);
             Ride(h, 30);
             Assert.Equal(3, police.state);
-            Assert.InRange(Moto.z - police.GetZ(false), 0f, 20f);
+            Assert.InRange(MotoPosition.z - police.GetZ(false), 0f, 20f);
             Car car = Await(h, c => c.Type < Global.MOTO_MIN && !c.IsCollider, Cars());
             car.transform.position = police.transform.position;
             int gold = LocalDB.gold, coins = G.CoinCap;
@@ -236,7 +236,7 @@ namespace Tests
             Assert.Equal(1, LocalDB.destroyPoliceCarNum);
             Assert.True(GameObject.Find("Audio:car-collision").audio.isPlaying);
             // the wreck kept ahead on the road: it stays until its slow-down ends, once
-            police.SetZ(Moto.z + 300, false);
+            police.SetZ(MotoPosition.z + 300, false);
             Ride(h, 120);
             Assert.True(LocalDB.gold >= gold + coins);
             Assert.Equal(1, LocalDB.getAchievementStatus(1));
@@ -250,7 +250,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job15_CrashAndGameOver()
+        public void CrashAndGameOver()
         {
             Harness h = ToRace(new Harness()).Run("hold leftButton", "wait 33");
             UISprite blood = h.Get<UISprite>("BloodEffect/Left");
@@ -294,7 +294,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job16_Pause()
+        public void Pause()
         {
             Harness h = ToRace(new Harness()).Run("key Escape", "wait 30");
             Assert.True(Global.m_gamePause);
@@ -303,12 +303,12 @@ namespace Tests
             {
                 Assert.Contains("DlgPause/" + b + "  \"" + b.ToUpperInvariant() + "\" [button]", screen);
             }
-            float z = Moto.z;
+            float z = MotoPosition.z;
             h.Run("wait 30");
-            Assert.Equal(z, Moto.z);
+            Assert.Equal(z, MotoPosition.z);
             h.Run("click Resume", "wait 40");
             Assert.False(Global.m_gamePause);
-            Assert.True(Moto.z > z);
+            Assert.True(MotoPosition.z > z);
             Assert.DoesNotContain("DlgPause", h.Show());
             h.Run("click PauseLabel", "wait 30", "click More");
             Assert.Contains("[ad] more games", h.Output);
@@ -325,7 +325,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Job17_SavedProgress()
+        public void SavedProgress()
         {
             Harness h = new Harness();
             LocalDB.gold = 4321;

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Job 19: the NorvaDex.Utils calls, made as a caller would.
+    // The NorvaDex.Utils calls, made as a caller would.
     public class UtilsTests : HostTests
     {
         public UtilsTests()

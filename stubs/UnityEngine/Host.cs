@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        // ---- public API (see the helpers' contract) ----
+        // ---- public API ----
         public static readonly List<string> Output = new List<string>();
         public static bool QuitRequested;
         public static string persistentDataPath = DefaultDataPath();

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The camera's motion blur image effect (plain: nothing is drawn here).
+/// The camera's motion blur image effect (nothing is drawn here).
 /// </summary>
 public class MotionBlurEx : MonoBehaviour
 {
